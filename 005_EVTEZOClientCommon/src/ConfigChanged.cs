@@ -1,0 +1,4 @@
+namespace EVTEZO.Client.Common
+{
+    internal delegate void ConfigChanged(ChangedProperty property);
+}
