@@ -537,7 +537,7 @@ namespace EVTEZO.Client.Common
 		/// Lazy singleton with no locking. Only the first caller's serviceName is used, and later
 		/// arguments are ignored.
 		/// </summary>
-		public static Configuration GetInstance(string serviceName)
+		public static Configuration GetInstance(string serviceName = null)
 		{
 			if (_instance == null)
 			{
