@@ -95,6 +95,7 @@ namespace EVTEZO.Client.Service.Lib
                 var stdError = netcmd.StandardError;
 
                 var rslt = stdOut.ReadToEnd() + stdError.ReadToEnd();
+                netcmd.WaitForExit();
                 var exitCode = netcmd.ExitCode;
                 exitCode.ToString(CultureInfo.InvariantCulture);
 
@@ -240,7 +241,7 @@ namespace EVTEZO.Client.Service.Lib
                 () =>
                 {
                     var result = (EVTEZOScheduler.ScanStatus.RunningState != ScanRunningState.NotRunning);
-                    EVTEZOScheduler.ScanStatus.RunningState = ScanRunningState.Stopping;
+                    if (result) EVTEZOScheduler.ScanStatus.RunningState = ScanRunningState.Stopping;
                     
                     if(result) EVTEZOScheduler.ScanStatus.NotifyStopping();
 

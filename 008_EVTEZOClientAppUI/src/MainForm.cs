@@ -407,7 +407,7 @@ namespace EVTEZO.Client.App.UI
                 {
                     var proxy = channelFactory.CreateChannel();
                     var result = proxy.Authenticate().GetAwaiter().GetResult();
-                    proxy.Close();
+                    ((ICommunicationObject)proxy).Close();
 
                     lblUserName.Text = result.UserName;
                     authResult = result.Result;
@@ -666,7 +666,7 @@ namespace EVTEZO.Client.App.UI
                     {
                         var proxy = channelFactory.CreateChannel();
                         var result = proxy.Authenticate().GetAwaiter().GetResult();
-                        proxy.Close();
+                        ((ICommunicationObject)proxy).Close();
                         accessToken = result.AccessToken;
                     }
                 }

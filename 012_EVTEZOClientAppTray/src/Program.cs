@@ -52,11 +52,13 @@ namespace EVTEZO.Client.App.Tray
                         noti.Text = Strings.TRAY_TOOLTIP_TEXT;
                         noti.Icon = Tray.Resources.Icons.AppIcon;
                         noti.DoubleClick += OpenUI;
+                        noti.MouseClick += Noti_MouseClick;
                         noti.ContextMenuStrip = new ContextMenuStrip();
                         var menus = noti.ContextMenuStrip.Items;
 
                         menus.Add(Strings.TRAY_MENU_OPEN, null, OpenUI).Font = new Font(System.Drawing.FontFamily.GenericSansSerif, 12f, System.Drawing.FontStyle.Bold);
                         menus.Add(Strings.TRAY_MENU_CHECK_FOR_UPDATE, null, CheckForUpdate);
+                        menus.Add(Strings.TRAY_MENU_EXIT, null, Exit_Clicked);
                         noti.Visible = true;
                         // There is no main form, so this loop ends only on Application.Exit or
                         // process exit.

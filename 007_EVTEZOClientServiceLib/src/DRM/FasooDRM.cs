@@ -3,10 +3,8 @@ using System.IO;
 using System.ServiceModel;
 using System.Xml.Serialization;
 using System.Linq;
-using EVTEZO.Client.Service.Lib.DRM.FasooService;
 using EVTEZO.Client.Service.Lib.FileHelper;
 using EVTEZO.Client.Service.Lib.MSIP;
-using EVTEZO.Client.Service.Lib.MSIP.Upw;
 using EVTEZO.Client.Service.Lib.Win32;
 
 namespace EVTEZO.Client.Service.Lib.DRM

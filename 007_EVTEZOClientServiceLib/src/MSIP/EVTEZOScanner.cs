@@ -301,7 +301,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 _drm?.ForEach((d) =>
                 {
                     d.Initialized = false;
-                    d.UserSid = _clientAuthToken.UserSid;
+                    d.UserSid = _clientAuthToken?.UserSid;
                     d.Initialize();
                 });
             }

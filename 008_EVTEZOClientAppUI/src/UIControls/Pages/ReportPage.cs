@@ -213,7 +213,9 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             }
             // The file names are fixed-width timestamps, so sorting them as strings descending
             // puts the newest scan first.
-            ddlScanDate.DataSource = new BindingSource(items.OrderByDescending(x => x.Value), null);
+            // A list, not the bare query: Mono's BindingSource resets the enumerator it is given,
+            // which a LINQ query does not support.
+            ddlScanDate.DataSource = new BindingSource(items.OrderByDescending(x => x.Value).ToList(), null);
         }
 
         private void ScanDateDropDown_SelectedIndexChanged(object sender, EventArgs e)

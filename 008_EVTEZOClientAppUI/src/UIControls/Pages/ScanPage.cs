@@ -53,6 +53,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             _progressPipeServer.ProgressScanned += ProgressPipeServer_ProgressScanned;
             _progressPipeServer.ProgressSleep += ProgressPipeServer_ProgressSleep;
             _progressPipeServer.ProgressStopping += ProgressPipeServer_ProgressStopping;
+            _progressPipeServer.ProgressErrorOccurred += ProgressPipeServer_ProgressErrorOccurred;
 
             InitializeComponent();
             SetLocalizationText();
@@ -502,13 +503,13 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
         {
             switch (scanType)
             {
-                case ScanType.Fast:
+                case ScanType.FastScan:
                     return Program.String.SCAN_FASTSCAN;
 
-                case ScanType.Full:
+                case ScanType.FullScan:
                     return Program.String.SCAN_FULLSCAN;
 
-                case ScanType.Custom:
+                case ScanType.CustomScan:
                     return Program.String.SCAN_CUSTOMSCAN;
 
                 default:
@@ -520,13 +521,13 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
         {
             switch (scanType)
             {
-                case ScanType.Fast:
+                case ScanType.FastScan:
                     return Program.String.SCAN_FASTSCAN_DESC;
 
-                case ScanType.Full:
+                case ScanType.FullScan:
                     return Program.String.SCAN_FULLSCAN_DESC;
 
-                case ScanType.Custom:
+                case ScanType.CustomScan:
                     return Program.String.SCAN_CUSTOMSCAN_DESC;
 
                 default:
@@ -549,7 +550,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             {
                 SetControlPropertyThreadSafe(lblProgressScanType, "Text", ScanTypeToString(_scanType));
                 SetControlPropertyThreadSafe(lblProgressScanTypeDesc, "Text",
-                    _scanType == ScanType.Custom ? _customScanPath : ScanTypeToDescString(_scanType));
+                    _scanType == ScanType.CustomScan ? _customScanPath : ScanTypeToDescString(_scanType));
                 SetControlPropertyThreadSafe(lblProgressFileName, "Text", string.Empty);
                 SetControlPropertyThreadSafe(lblProgressTime, "Text",
                     runningTime.ToString("hh\\:mm\\:ss", CultureInfo.CurrentCulture));
@@ -566,7 +567,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             {
                 SetControlPropertyThreadSafe(lblProgressScanType, "Text", ScanTypeToString(_scanType));
                 SetControlPropertyThreadSafe(lblProgressScanTypeDesc, "Text",
-                    _scanType == ScanType.Custom ? _customScanPath : ScanTypeToDescString(_scanType));
+                    _scanType == ScanType.CustomScan ? _customScanPath : ScanTypeToDescString(_scanType));
 
                 SetPanelVisibility(2, true);
             }
@@ -607,7 +608,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             {
                 SetControlPropertyThreadSafe(lblProgressScanType, "Text", ScanTypeToString(_scanType));
                 SetControlPropertyThreadSafe(lblProgressScanTypeDesc, "Text",
-                    _scanType == ScanType.Custom ? _customScanPath : ScanTypeToDescString(_scanType));
+                    _scanType == ScanType.CustomScan ? _customScanPath : ScanTypeToDescString(_scanType));
 
                 SetPanelVisibility(2, true);
             }
@@ -636,7 +637,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             {
                 SetControlPropertyThreadSafe(lblProgressScanType, "Text", ScanTypeToString(_scanType));
                 SetControlPropertyThreadSafe(lblProgressScanTypeDesc, "Text",
-                    _scanType == ScanType.Custom ? _customScanPath : ScanTypeToDescString(_scanType));
+                    _scanType == ScanType.CustomScan ? _customScanPath : ScanTypeToDescString(_scanType));
 
                 SetPanelVisibility(2, true);
             }
@@ -658,7 +659,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             {
                 SetControlPropertyThreadSafe(lblProgressScanType, "Text", ScanTypeToString(_scanType));
                 SetControlPropertyThreadSafe(lblProgressScanTypeDesc, "Text",
-                    _scanType == ScanType.Custom ? _customScanPath : ScanTypeToDescString(_scanType));
+                    _scanType == ScanType.CustomScan ? _customScanPath : ScanTypeToDescString(_scanType));
 
                 SetPanelVisibility(2, true);
             }
@@ -865,6 +866,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             rdoFastScan.TabStop = true;
             rdoFastScan.Text = "빠른 검사";
             rdoFastScan.UseVisualStyleBackColor = true;
+            rdoFastScan.CheckedChanged += RdoScanType_CheckedChanged;
 
             // rdoFullScan
             rdoFullScan.AutoSize = true;
@@ -876,6 +878,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             rdoFullScan.TabStop = true;
             rdoFullScan.Text = "전체 검사";
             rdoFullScan.UseVisualStyleBackColor = true;
+            rdoFullScan.CheckedChanged += RdoScanType_CheckedChanged;
 
             // rdoCustomScan
             rdoCustomScan.AutoSize = true;
@@ -887,6 +890,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             rdoCustomScan.TabStop = true;
             rdoCustomScan.Text = "사용자 지정 검사";
             rdoCustomScan.UseVisualStyleBackColor = true;
+            rdoCustomScan.CheckedChanged += RdoScanType_CheckedChanged;
             rdoCustomScan.Click += RdoCustomScan_Click;
 
             // lblFastScanDesc
