@@ -1,46 +1,55 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using EVTEZO.Client.Common;
+using EVTEZO.Client.Service.Lib.DRM;
 using Xunit;
 
 namespace EVTEZO.Tests
 {
-    public class DrmHelperTests
+    // MarkanyDRM as the scanner uses it: it recognises the vendor's files and decrypts them through
+    // the helper EVTEZO.Client.Service.Ex beside it.
+    public class DrmTests
     {
-        // Runs the helper the way MarkanyDRM does: from the program folder, the path AES-encrypted.
-        private static string RunHelper(string argument)
+        private static string FileWith(string text)
         {
-            var start = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EVTEZO.Client.Service.Ex.exe"), argument)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            };
-            using (var process = Process.Start(start))
-            {
-                string output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                return output.Trim();
-            }
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, text);
+            return file;
         }
 
         [Fact]
         public void DecryptsAProtectedFileInPlace()
         {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, "<DOCUMENT SAFER V1 id=7>report body");
-            Assert.Equal("{\"Message\":\"\",\"Result\":0}", RunHelper(EncryptorFactory.CreateAes256().Encrypt(file)));
+            var drm = new MarkanyDRM();
+            string file = FileWith("<DOCUMENT SAFER V1 id=7>report body");
+            Assert.True(drm.IsDrmFile(file));
+            Assert.True(drm.Decrypt(file));
+            Assert.False(drm.IsDrmFile(file));
             Assert.Equal("report body", File.ReadAllText(file));
         }
 
         [Fact]
-        public void ReportsPlainMissingAndBadArguments()
+        public void PlainAndMissingFilesGiveTheHelpersError()
         {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, "plain text");
-            Assert.Equal("{\"Message\":\"DS_NOT_ENCRYPTED_FILE\",\"Result\":1}", RunHelper(EncryptorFactory.CreateAes256().Encrypt(file)));
-            Assert.Equal("{\"Message\":\"DS_ERROR_FILE_NOTFOUND\",\"Result\":1}", RunHelper(EncryptorFactory.CreateAes256().Encrypt(file + ".missing")));
-            Assert.Equal("{\"Message\":\"Invalid arguments\",\"Result\":1}", RunHelper("not-encrypted"));
+            var drm = new MarkanyDRM();
+            string file = FileWith("plain text");
+            Assert.False(drm.IsDrmFile(file));
+            Assert.Equal("DRM: DS_NOT_ENCRYPTED_FILE", Assert.Throws<Exception>(() => drm.Decrypt(file)).Message);
+            Assert.Equal("DRM: DS_ERROR_FILE_NOTFOUND", Assert.Throws<Exception>(() => drm.Decrypt(file + ".missing")).Message);
+        }
+
+        [Fact]
+        public void MissingVendorLibraryThrowsDllNotFound()
+        {
+            string library = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libDsFileCipherX.so");
+            File.Move(library, library + ".away");
+            try
+            {
+                Assert.Throws<DllNotFoundException>(() => new MarkanyDRM().Decrypt(FileWith("<DOCUMENT SAFER V1>x")));
+            }
+            finally
+            {
+                File.Move(library + ".away", library);
+            }
         }
     }
 }
