@@ -6,13 +6,13 @@ using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using EVTEZO.Client.App.UI.UIControls.Pages;
 using EVTEZO.Client.Common;
 using EVTEZO.Client.Common.Interface;
 using EVTEZO.Client.Common.Interface.DataContracts;
 using EVTEZO.Client.Common.UI;
+using EVTEZO.Client.Service.Lib;
 using Xunit;
 using UI = EVTEZO.Client.App.UI.Program;
 
@@ -153,23 +153,15 @@ namespace EVTEZO.Tests
             }
         }
 
-        // Answers the scan page's state query as an idle service; the scan page asks it on show and
-        // again when a scan ends.
-        [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
-        internal class IdleAppService : IAppServiceHost
-        {
-            public ScanStatus GetScannerState(bool pipeServerStarted = false) => new ScanStatus();
-            public Task<bool> UpdatePolicyAsync() => throw new NotSupportedException();
-            public Task<int> StartScanAsync(int type, string path = null) => throw new NotSupportedException();
-            public Task<AuthResult> Authenticate() => throw new NotSupportedException();
-            public Task<bool> StopScan() => throw new NotSupportedException();
-        }
-
         [Fact]
         public void ScanPageShowsTheProgressTheServiceSendsThroughThePipe()
         {
-            var host = new ServiceHost(new IdleAppService());
-            host.AddServiceEndpoint(typeof(IAppServiceHost), new NetTcpBinding(), $"net.tcp://localhost:{Configuration.GetInstance().AppCommandServiceHostPort}/AppCommand");
+            // The service's own command host, idle, answers the page's state query on show and
+            // again when a scan ends.
+            var config = Configuration.GetInstance();
+            var service = new AppServiceHost(Logger.Instance, config, null, null, new EVTEZOScheduler(Logger.Instance, config, null, withStart: false), withStart: false);
+            var host = new ServiceHost(service);
+            host.AddServiceEndpoint(typeof(IAppServiceHost), new NetTcpBinding(), $"net.tcp://localhost:{config.AppCommandServiceHostPort}/AppCommand");
             host.Open();
             var (form, page) = Host(new ScanPage(null));
             try
