@@ -189,9 +189,9 @@ namespace EVTEZO.Client.Common
 			get
 			{
 				// The stored value counts in units of _updateIntervalUnit ms. For example, 5 *
-				// 60000 = 300000 ms. A product that overflows goes negative and fails the first
-				// test, so zero, negative or oversized values fall back to one unit (60000 ms).
-				if (_policyUpdateInterval * _updateIntervalUnit < int.MaxValue && _policyUpdateInterval * _updateIntervalUnit > _updateIntervalUnit)
+				// 60000 = 300000 ms. The product is taken in 64 bits, so zero, negative or
+				// oversized values fall back to one unit (60000 ms).
+				if ((long)_policyUpdateInterval * _updateIntervalUnit < int.MaxValue && (long)_policyUpdateInterval * _updateIntervalUnit > _updateIntervalUnit)
 				{
 					return _policyUpdateInterval * _updateIntervalUnit;
 				}
@@ -234,7 +234,7 @@ namespace EVTEZO.Client.Common
 		{
 			get
 			{
-				if (_fileUpdateInterval * _updateIntervalUnit < int.MaxValue && _fileUpdateInterval * _updateIntervalUnit > _updateIntervalUnit)
+				if ((long)_fileUpdateInterval * _updateIntervalUnit < int.MaxValue && (long)_fileUpdateInterval * _updateIntervalUnit > _updateIntervalUnit)
 				{
 					return _fileUpdateInterval * _updateIntervalUnit;
 				}
@@ -460,9 +460,9 @@ namespace EVTEZO.Client.Common
 			}
 			set
 			{
-				// SequenceEqual throws on a null argument, so the incoming list must not be null.
-				// The list is replaced by reference, not copied.
-				if (!_scanExts.SequenceEqual(value))
+				// A policy without a list (null) keeps the current one. The list is replaced by
+				// reference, not copied.
+				if (value != null && !_scanExts.SequenceEqual(value))
 				{
 					_scanExts = value;
 				}
@@ -477,7 +477,7 @@ namespace EVTEZO.Client.Common
 			}
 			set
 			{
-				if (!_scanExcludePaths.SequenceEqual(value))
+				if (value != null && !_scanExcludePaths.SequenceEqual(value))
 				{
 					_scanExcludePaths = value;
 				}
@@ -558,8 +558,8 @@ namespace EVTEZO.Client.Common
 			AppCommandServiceHostPort = 50222;
 			_updateIntervalUnit = 60000;
 			// This and the next field are stored as multipliers, not milliseconds. The getter
-			// multiplies again, so 60000 * 60000 overflows and falls back to one unit until a
-			// policy supplies a small count.
+			// multiplies again, so 60000 * 60000 (and 60 * 60000 * 60000) is out of range and
+			// falls back to one unit until a policy supplies a small count.
 			_policyUpdateInterval = _updateIntervalUnit;
 			_fileUpdateInterval = 60 * _updateIntervalUnit;
 			_reportRetentionPeriod = 7;
@@ -695,7 +695,7 @@ namespace EVTEZO.Client.Common
 				if (serialize)
 				{
 					bool flag = DefaultLabelType != policyInfo.DefaultLabelType;
-					if (!flag && DefaultLabelType.Equals("CUSTOM", StringComparison.InvariantCultureIgnoreCase) && DefaultLabelId != policyInfo.DefaultLabelId)
+					if (!flag && string.Equals(DefaultLabelType, "CUSTOM", StringComparison.InvariantCultureIgnoreCase) && DefaultLabelId != policyInfo.DefaultLabelId)
 					{
 						flag = true;
 					}
@@ -705,7 +705,8 @@ namespace EVTEZO.Client.Common
 					}
 				}
 				// Each setter raises its own notice only on a real change. An exception partway
-				// through leaves earlier fields applied and later ones untouched.
+				// through leaves earlier fields applied and later ones untouched, and goes on to
+				// the caller without saving the file.
 				ServerEndpoint = policyInfo.ServerEndpoint;
 				PolicyUpdateInterval = policyInfo.PolicyUpdateInterval;
 				FileUpdateInterval = policyInfo.FileUpdateInterval;
@@ -728,9 +729,8 @@ namespace EVTEZO.Client.Common
 			catch (Exception exception)
 			{
 				Logger.Instance.Error(exception);
+				throw;
 			}
-			// The file is saved even if applying the values threw, so the file can differ from
-			// memory.
 			if (serialize)
 			{
 				Save(policyInfo);

@@ -51,9 +51,8 @@ namespace EVTEZO.Client.Common
 			value.Encoding = Encoding.UTF8;
 			value.KeepFileOpen = false;
 			_fileTarget = value;
-			// NLog passes Trace to Error, so filtering by Level happens in the methods below.
-			// Fatal events have no rule and so reach no target.
-			_configuration.AddRule(LogLevel.Trace, LogLevel.Error, _fileTarget, "*");
+			// NLog passes Trace to Fatal, so filtering by Level happens in the methods below.
+			_configuration.AddRule(LogLevel.Trace, LogLevel.Fatal, _fileTarget, "*");
 			// The console target exists only for interactive sessions, not when running as a
 			// service.
 			if (Environment.UserInteractive)
@@ -63,7 +62,7 @@ namespace EVTEZO.Client.Common
 				targetWithLayout2.Layout = (SimpleLayout)"${time} | ${processid} | ${uppercase:${level}} | ${when:when='${message}' == '':inner=${callsite}\\:${callsite-linenumber}:else=${message}}";
 				value2.Encoding = Encoding.UTF8;
 				_consoleTarget = value2;
-				_configuration.AddRule(LogLevel.Trace, LogLevel.Error, _consoleTarget, "*");
+				_configuration.AddRule(LogLevel.Trace, LogLevel.Fatal, _consoleTarget, "*");
 			}
 			LogManager.Configuration = _configuration;
 			_logger = LogManager.GetLogger(name);
@@ -146,11 +145,11 @@ namespace EVTEZO.Client.Common
 
 		public void DisableConsoleTarget()
 		{
-			// Only the console target's rule is removed. The live LogManager configuration is not
-			// reassigned.
+			// Only the console target's rule is removed; the live loggers are then told of it.
 			if (_configuration.AllTargets.Any((NLog.Targets.Target x) => x.Name.Equals("console")))
 			{
 				_configuration.RemoveTarget("console");
+				LogManager.ReconfigExistingLoggers();
 			}
 		}
 	}

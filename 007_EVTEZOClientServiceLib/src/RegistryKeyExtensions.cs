@@ -1,5 +1,6 @@
 using Microsoft.Win32;
 using System;
+using System.Globalization;
 
 namespace EVTEZO.Client.Service.Lib
 {
@@ -8,20 +9,31 @@ namespace EVTEZO.Client.Service.Lib
         public static void SetValue<T>(this RegistryKey baseKey, string path, string name, T value)
         {
             RegistryValueKind valueKind = RegistryValueKind.Unknown;
+            object data = value;
             TypeCode typeCode = Type.GetTypeCode(typeof(T));
             switch (typeCode)
             {
+                // Binary takes a byte array: the one byte, an sbyte by its bits.
                 case TypeCode.SByte:
                 case TypeCode.Byte:
                     valueKind = RegistryValueKind.Binary;
+                    data = new[] { unchecked((byte)Convert.ToInt16(data)) };
                     break;
                 case TypeCode.Int16:
                 case TypeCode.UInt16:
                 case TypeCode.Int32:
+                    valueKind = RegistryValueKind.DWord;
+                    break;
+                // A DWord keeps the value's 32 bits, so values above int.MaxValue are stored too.
                 case TypeCode.UInt32:
+                    valueKind = RegistryValueKind.DWord;
+                    data = unchecked((int)(uint)data);
+                    break;
+                // Stored as invariant text, which GetValue parses back, so no fraction is lost.
                 case TypeCode.Single:
                 case TypeCode.Double:
-                    valueKind = RegistryValueKind.DWord;
+                    valueKind = RegistryValueKind.String;
+                    data = ((IFormattable)data).ToString("R", CultureInfo.InvariantCulture);
                     break;
                 case TypeCode.Int64:
                 case TypeCode.UInt64:
@@ -43,11 +55,11 @@ namespace EVTEZO.Client.Service.Lib
                 {
                     using (var pathsubKey = baseKey.CreateSubKey(path))
                     {
-                        pathsubKey.SetValue(name, value, valueKind);
+                        pathsubKey.SetValue(name, data, valueKind);
                     }
                 }
                 else
-                    pathKey.SetValue(name, value, valueKind);
+                    pathKey.SetValue(name, data, valueKind);
             }
         }
 
@@ -59,7 +71,10 @@ namespace EVTEZO.Client.Service.Lib
                 {
                     if (key != null)
                     {
-                        return (T)(key.GetValue(name) ?? defaultValue);
+                        object stored = key.GetValue(name);
+                        if (stored is string text && (typeof(T) == typeof(float) || typeof(T) == typeof(double)))
+                            return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
+                        return (T)(stored ?? defaultValue);
                     }
                 }
             }

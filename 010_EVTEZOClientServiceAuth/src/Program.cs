@@ -102,10 +102,9 @@ namespace EVTEZO.Client.Service.Auth
                         catch (MsalUiRequiredException) { }
                     }
 
-                    // This check runs even after a successful silent acquisition, so a cached
-                    // token is never the final result; the outcome comes from either the sign-in
-                    // app or integrated auth.
-                    if (IsRequireInteractive())
+                    // A token from the cache is the result; only without one does the outcome
+                    // come from either the sign-in app or integrated auth.
+                    if (msalAuthResult == null && IsRequireInteractive())
                     {
                         _logger.Debug("IsRequireInteractive : true");
                         var interactivePath = Path.Combine(_currentPath, "EVTEZO.Client.Service.Auth.UI.exe");
@@ -127,15 +126,18 @@ namespace EVTEZO.Client.Service.Auth
                                     RedirectStandardError = true,
                                 };
                                 process.Start();
-                                // Standard output is read only after exit, so the child's output
-                                // must fit in the pipe buffer or both processes can block waiting
-                                // on each other.
+                                // Standard error is drained in the background and standard output
+                                // read to its end before the wait, so neither pipe can fill and
+                                // block both processes.
+                                process.BeginErrorReadLine();
+                                var output = process.StandardOutput.ReadToEnd();
                                 process.WaitForExit();
 
-                                var output = process.StandardOutput.ReadToEnd();
                                 var exitCode = process.ExitCode.ToString(CultureInfo.InvariantCulture);
 
-                                _logger.Debug(output);
+                                // The output carries the access token, so only the exit code is
+                                // logged.
+                                _logger.Debug($"ExitCode : {exitCode}");
 
                                 // The sign-in app is expected to print a single serialized
                                 // AuthResult on standard output; anything else fails
@@ -167,7 +169,7 @@ namespace EVTEZO.Client.Service.Auth
                     else
                     {
                         _logger.Debug("IsRequireInteractive : false");
-                        msalAuthResult = clientApp.AcquireTokenByIntegratedWindowsAuth(_scopes[resourceId]).ExecuteAsync().GetAwaiter().GetResult();
+                        msalAuthResult = msalAuthResult ?? clientApp.AcquireTokenByIntegratedWindowsAuth(_scopes[resourceId]).ExecuteAsync().GetAwaiter().GetResult();
                         authResult = new AuthResult()
                         {
                             Result = true,
@@ -217,12 +219,13 @@ namespace EVTEZO.Client.Service.Auth
                                     RedirectStandardError = true,
                                 };
                                 process.Start();
+                                process.BeginErrorReadLine();
+                                var output = process.StandardOutput.ReadToEnd();
                                 process.WaitForExit();
 
-                                var output = process.StandardOutput.ReadToEnd();
                                 var exitCode = process.ExitCode.ToString(CultureInfo.InvariantCulture);
 
-                                _logger.Debug(output);
+                                _logger.Debug($"ExitCode : {exitCode}");
 
                                 authResult = BaseDataContract.Deserialize<AuthResult>(output.Trim());
                             }

@@ -40,6 +40,33 @@ namespace EVTEZO.Tests
         }
 
         [Fact]
+        public void HelperAnswersWithATokenFromItsCache()
+        {
+            // A signed-in account with an unexpired token for the resource, as MSAL caches it.
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            string common = "'home_account_id':'uid.utid','environment':'login.microsoftonline.com'";
+            string cache = ("{'Account':{'a':{" + common + ",'realm':'tenant','local_account_id':'uid','username':'user@corp.test','authority_type':'MSSTS'}},"
+                + "'RefreshToken':{'r':{" + common + ",'client_id':'client','secret':'refresh','credential_type':'RefreshToken'}},"
+                + "'AccessToken':{'t':{" + common + ",'client_id':'client','secret':'cached-token','credential_type':'AccessToken','realm':'tenant',"
+                + $"'target':'https://aadrm.com/user_impersonation','cached_at':'{now}','expires_on':'{now + 3600}','extended_expires_on':'{now + 3600}'}}}}}}").Replace('\'', '"');
+            string path = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Landatix", "EVTEZO", "mip_data", "tokenCache.dat");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var dpapi = EVTEZO.Client.Common.EncryptorFactory.CreateDpapi())
+                File.WriteAllBytes(path, dpapi.Encrypt(System.Text.Encoding.UTF8.GetBytes(cache)));
+            try
+            {
+                var result = RunAuth("tenant client http://localhost https://aadrm.com false");
+                Assert.True(result.Result, result.Message);
+                Assert.Equal("cached-token", result.AccessToken);
+                Assert.Equal("user@corp.test", result.UserName);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void HelperRefusesAnUnknownResourceAndAWrongArgumentCount()
         {
             var unknown = RunAuth("tenant client http://localhost https://graph.microsoft.com false");

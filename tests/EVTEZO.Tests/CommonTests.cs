@@ -118,6 +118,7 @@ namespace EVTEZO.Tests
         [InlineData(5, 5 * 60000)]
         [InlineData(0, 60000)]
         [InlineData(60000, 60000)]
+        [InlineData(60 * 60000, 60000)]
         public void UpdateIntervalsCountInMinutesAndFallBackToOne(int stored, int expected)
         {
             var config = Fresh();
@@ -125,6 +126,18 @@ namespace EVTEZO.Tests
             config.FileUpdateInterval = stored;
             Assert.Equal(expected, config.PolicyUpdateInterval);
             Assert.Equal(expected, config.FileUpdateInterval);
+        }
+    }
+
+    public class LoggerTests
+    {
+        [Fact]
+        public void FatalMessagesReachTheLogFile()
+        {
+            string marker = "fatal " + Guid.NewGuid();
+            Logger.Instance.Fatal(marker);
+            string logs = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Landatix\\EVTEZO\\logs");
+            Assert.Contains(Directory.GetFiles(logs), file => File.ReadAllText(file).Contains(marker));
         }
     }
 
@@ -220,6 +233,17 @@ namespace EVTEZO.Tests
             Assert.Throws<Exception>(() => Registry.CurrentUser.SetValue<bool>(Path, "Flag", true));
             Registry.CurrentUser.SetValue<string>(Path, "Text", "x");
             Assert.Throws<InvalidCastException>(() => Registry.CurrentUser.GetValue<int>(Path, "Text", 0));
+        }
+
+        [Fact]
+        public void BytesAndFractionsAreStored()
+        {
+            Registry.CurrentUser.SetValue<byte>(Path, "Byte", 200);
+            using (var key = Registry.CurrentUser.OpenSubKey(Path))
+                Assert.Equal(new byte[] { 200 }, key.GetValue("Byte"));
+
+            Registry.CurrentUser.SetValue<double>(Path, "Ratio", 0.25);
+            Assert.Equal(0.25, Registry.CurrentUser.GetValue<double>(Path, "Ratio", 0));
         }
     }
 }
