@@ -119,6 +119,7 @@ namespace EVTEZO.Client.Service.Lib
                             // A zero due time fires the callback right away, but only if
                             // scheduling is running. When it is stopped, the request returns true
                             // without any scan being run.
+                            this._enableTask = true;
                             this._timer.Change(0, Timeout.Infinite);
                         }
 
@@ -251,9 +252,9 @@ namespace EVTEZO.Client.Service.Lib
                                         break;
                                 }
 
-                                // If the next repeat would pass midnight, it jumps to the next
-                                // cycle day at the start time instead of running today.
-                                if (tVal + nextVal > TimeSpan.TicksPerDay)
+                                // If the next aligned repeat would pass midnight, it jumps to the
+                                // next cycle day at the start time instead of running today.
+                                if (tVal + nextVal - ((tVal - tVal2) % nextVal) >= TimeSpan.TicksPerDay)
                                 {
                                     nextInterval = now.Date.AddDays(schedule.RepeatDays).AddTicks(tVal2) - now;
                                 }
@@ -351,8 +352,11 @@ namespace EVTEZO.Client.Service.Lib
         /// <param name="state"></param>
         private void ScanTimerCallback(object state)
         {
+            bool enableTask;
             lock (_lock)
             {
+                // The flag describes the fire that was armed, so it is read before rearming.
+                enableTask = this._enableTask;
                 if (this._isRunning)
                 {
                     // The next fire is armed before the work starts, so a long scan does not delay
@@ -377,9 +381,9 @@ namespace EVTEZO.Client.Service.Lib
             }
             try
             {
-                // When _enableTask is false, this fire was only the one-hour re-check for a
+                // When the flag was false, this fire was only the one-hour re-check for a
                 // distant date, so no scan is run.
-                if (this._enableTask)
+                if (enableTask)
                 {
                     TaskTriggerd?.Invoke(this, new EventArgs());
                 }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Threading;
@@ -58,15 +59,16 @@ namespace EVTEZO.Client.Service.Lib
 
         public void Dispose()
         {
+            Stop();
             _threadReset?.Dispose();
         }
 
         public void Start()
         {
             _logger?.Trace();
+            _isRunning = true;
             Task.Run(() =>
             {
-                _isRunning = true;
                 _thread?.Start();
             });
         }
@@ -76,7 +78,7 @@ namespace EVTEZO.Client.Service.Lib
             _logger?.Trace();
             _isRunning = false;
             _threadReset?.Set();
-            _thread?.Join();
+            if (_thread?.IsAlive == true) _thread.Join();
         }
 
         public void SetServiceEndpoint(string serverEndpointAddress)
@@ -141,6 +143,7 @@ namespace EVTEZO.Client.Service.Lib
             }).ConfigureAwait(false);
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void StartProcess(string caller)
         {
             while (_isProcessing)
@@ -225,6 +228,7 @@ namespace EVTEZO.Client.Service.Lib
             catch (Exception e)
             {
                 _logger.Error(e);
+                throw;
             }
 
             return result ?? new UpdateFileInfo();
@@ -311,9 +315,11 @@ namespace EVTEZO.Client.Service.Lib
             if (File.Exists(regasmFullPath) && File.Exists(sioextPath))
             {
                 var procInfo = new ProcessStartInfo { FileName = regasmFullPath, Arguments = inputArg + " /codebase", WindowStyle = ProcessWindowStyle.Hidden, CreateNoWindow = false };
-                Process p = Process.Start(procInfo);
-                if (p != null && p.WaitForExit(60000))
-                    returnValue = true;
+                using (Process p = Process.Start(procInfo))
+                {
+                    if (p != null && p.WaitForExit(60000) && p.ExitCode == 0)
+                        returnValue = true;
+                }
             }
 
             return returnValue;

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Threading;
@@ -50,15 +51,16 @@ namespace EVTEZO.Client.Service.Lib
 
         public void Dispose()
         {
+            Stop();
             _threadReset?.Dispose();
         }
 
         public void Start()
         {
             _logger?.Trace();
+            _isRunning = true;
             Task.Run(() =>
             {
-                _isRunning = true;
                 _thread?.Start();
             });
         }
@@ -68,7 +70,7 @@ namespace EVTEZO.Client.Service.Lib
             _logger?.Trace();
             _isRunning = false;
             _threadReset?.Set();
-            _thread?.Join();
+            if (_thread?.IsAlive == true) _thread.Join();
         }
 
         public void SetServiceEndpoint(string serverEndpointAddress)
@@ -132,6 +134,7 @@ namespace EVTEZO.Client.Service.Lib
             }).ConfigureAwait(false);
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void StartProcess(string caller)
         {
             while (_isProcessing)

@@ -20,6 +20,8 @@ namespace EVTEZO.Client.Service.Lib
         private readonly Thread _thread;
         private readonly Configuration _configuration;
 
+        private const int ERROR_NO_SUCH_LOGON_SESSION = 1312;
+
         private volatile int _interval;
         private volatile bool _isRunning;
 
@@ -50,9 +52,9 @@ namespace EVTEZO.Client.Service.Lib
             _logger?.Trace();
             // The running flag is set before the thread starts so the loop does not exit at once.
             // Calling Start twice throws from Thread.Start inside the task.
+            _isRunning = true;
             Task.Run(() =>
             {
-                _isRunning = true;
                 _thread?.Start();
             });
         }
@@ -63,7 +65,7 @@ namespace EVTEZO.Client.Service.Lib
             _isRunning = false;
             // Can wait up to one full interval, because the loop checks the flag only after its
             // sleep.
-            _thread?.Join();
+            if (_thread?.IsAlive == true) _thread.Join();
         }
 
         public void SetInterval(int interval)
@@ -85,7 +87,8 @@ namespace EVTEZO.Client.Service.Lib
                     if (sessionId > 0)
                     {
                         bool hasTray = false;
-                        foreach (var process in Process.GetProcessesByName("EVTEZO.Client.App.Tray"))
+                        var trays = Process.GetProcessesByName("EVTEZO.Client.App.Tray");
+                        foreach (var process in trays)
                         {
                             if (process.SessionId.Equals(sessionId))
                             {
@@ -93,6 +96,7 @@ namespace EVTEZO.Client.Service.Lib
                                 break;
                             }
                         }
+                        Array.ForEach(trays, p => p.Dispose());
 
                         if (!hasTray)
                         {
@@ -164,20 +168,25 @@ namespace EVTEZO.Client.Service.Lib
                     if (hSysToken.IsInvalid) throw new Exception("Invalid token.");
 
                     SafeTokenHandleEx hLinkedToken = null;
+                    var linkedTokenInfo = IntPtr.Zero;
                     try
                     {
                         // For an unelevated user the linked token is used, which gives the
-                        // launched process the other half of the user's split token.
+                        // launched process the other half of the user's split token. A user
+                        // without a split token has none, and the user's own token is used.
                         if (!isElevated)
                         {
-                            var linkedTokenInfo = Marshal.AllocHGlobal(IntPtr.Size);
+                            linkedTokenInfo = Marshal.AllocHGlobal(IntPtr.Size);
 
                             if (!Win32Methods.GetTokenInformation(hSysToken, TOKEN_INFORMATION_CLASS.TokenLinkedToken, linkedTokenInfo, IntPtr.Size, out var requiredSize))
                             {
-                                throw new Win32Exception(Marshal.GetLastWin32Error());
+                                var lastError = Marshal.GetLastWin32Error();
+                                if (lastError != ERROR_NO_SUCH_LOGON_SESSION) throw new Win32Exception(lastError);
                             }
-
-                            hLinkedToken = new SafeTokenHandleEx(Marshal.ReadIntPtr(linkedTokenInfo));
+                            else
+                            {
+                                hLinkedToken = new SafeTokenHandleEx(Marshal.ReadIntPtr(linkedTokenInfo));
+                            }
                         }
 
                         var sa = new SECURITY_ATTRIBUTES();
@@ -194,6 +203,10 @@ namespace EVTEZO.Client.Service.Lib
                     finally
                     {
                         hLinkedToken?.Dispose();
+                        if (linkedTokenInfo != IntPtr.Zero)
+                        {
+                            Marshal.FreeHGlobal(linkedTokenInfo);
+                        }
                     }
 
                     // Impersonating the user is needed so the environment block and process launch
@@ -227,8 +240,10 @@ namespace EVTEZO.Client.Service.Lib
 
                             if (!Win32Methods.CreateProcessAsUser(hUserToken, @"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EVTEZO.Client.App.Launcher.exe"), @"EVTEZO.Client.App.Launcher.exe """ + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, $"{processName}.exe") + "\"", ref saAttr, ref saAttr, true, (uint)CREATE_PROCESS_FLAGS.CREATE_UNICODE_ENVIRONMENT, envBlock, null, ref si, ref pi))
                             {
+                                var lastError = Marshal.GetLastWin32Error();
                                 _logger.Error("Create process as user error.");
-                                throw new Win32Exception(Marshal.GetLastWin32Error());
+                                Win32Methods.DestroyEnvironmentBlock(envBlock);
+                                throw new Win32Exception(lastError);
                             }
 
                             var exitCode = 1u;
@@ -246,8 +261,7 @@ namespace EVTEZO.Client.Service.Lib
                             NativeMethods.CloseHandle(pi.hProcess);
                             NativeMethods.CloseHandle(pi.hThread);
 
-                            // The environment block is freed only on success; the throw paths
-                            // above do not reach this.
+                            // A failed process creation frees the block before it throws.
                             if (envBlock != IntPtr.Zero)
                             {
                                 Win32Methods.DestroyEnvironmentBlock(envBlock);
@@ -278,7 +292,8 @@ namespace EVTEZO.Client.Service.Lib
             SafeTokenHandleEx retVal = null;
             isElevated = false;
 
-            foreach (Process process in Process.GetProcessesByName(processName))
+            var processes = Process.GetProcessesByName(processName);
+            foreach (Process process in processes)
             {
                 if (process.SessionId == sessionId)
                 {
@@ -310,6 +325,7 @@ namespace EVTEZO.Client.Service.Lib
                     break;
                 }
             }
+            Array.ForEach(processes, p => p.Dispose());
 
             return retVal;
         }

@@ -52,6 +52,36 @@ namespace EVTEZO.Tests
             next = NextInterval(new ScanSchedule { Cycle = "day", StartDateTime = DateTime.Today.AddDays(-1).AddHours(9), RepeatDays = 2, UseRepeatTimes = false }, out _);
             Assert.InRange(DateTime.Now + next, DateTime.Today.AddDays(1).AddHours(9).AddSeconds(-3), DateTime.Today.AddDays(1).AddHours(9));
         }
+
+        [Fact]
+        public void FireScansOnlyWhenItWasArmedForAScan()
+        {
+            var config = ConfigurationTests.Fresh();
+            config.ScanSchedule = new ScanSchedule { Cycle = "one", StartDateTime = DateTime.Now.AddDays(100) };
+            using (var scheduler = new EVTEZOScheduler(Logger.Instance, config, null, withStart: false))
+            using (var fired = new ManualResetEventSlim())
+            {
+                typeof(EVTEZOScheduler).GetField("TaskTriggerd", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scheduler, (EventHandler)((s, e) => fired.Set()));
+                scheduler.Start();
+                try
+                {
+                    // The date is far off, so an hourly re-check is armed; a user's scan still runs.
+                    Assert.True(scheduler.StartScan(ScanType.FastScan));
+                    Assert.True(fired.Wait(5000));
+                    scheduler.WaitToStop();
+                    fired.Reset();
+
+                    // The date has come within the timer's range: the re-check arms the scan but runs none.
+                    config.ScanSchedule = new ScanSchedule { Cycle = "one", StartDateTime = DateTime.Now.AddDays(30) };
+                    typeof(EVTEZOScheduler).GetMethod("ScanTimerCallback", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scheduler, new object[] { null });
+                    Assert.False(fired.IsSet);
+                }
+                finally
+                {
+                    scheduler.Stop();
+                }
+            }
+        }
     }
 
     public class AppServiceHostTests
@@ -106,6 +136,22 @@ namespace EVTEZO.Tests
                     EVTEZOScheduler.ScanStatus.RunningState = 0;
                 }
             }
+        }
+    }
+
+    public class PolicyUpdateManagerTests
+    {
+        [Fact]
+        public void DisposeEndsTheUpdateThread()
+        {
+            var manager = new PolicyUpdateManager(Logger.Instance, ConfigurationTests.Fresh(), withStart: false);
+            var thread = (Thread)typeof(PolicyUpdateManager).GetField("_thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+            manager.Start();
+            for (int i = 0; i < 50 && !thread.IsAlive; i++) Thread.Sleep(100);
+
+            // A thread left waiting on the disposed handle would throw at its next wait and end the process.
+            manager.Dispose();
+            Assert.False(thread.IsAlive);
         }
     }
 
