@@ -12,7 +12,7 @@ namespace EVTEZO.Client.Common.UI
         private bool _isHover;
 
         [System.ComponentModel.Category("CloseButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "0, 111, 198")]
         [System.ComponentModel.Description("버튼 배경 색상.")]
         public Color ButtonBackColorNormal
         {
@@ -26,12 +26,12 @@ namespace EVTEZO.Client.Common.UI
         private Color _backColorNormal = Color.Empty;
 
         [System.ComponentModel.Category("CloseButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "235, 18, 39")]
         [System.ComponentModel.Description("버튼 마우스 오버 시 배경 색상.")]
         public Color ButtonBackColorHover { get; set; } = Color.Empty;
 
         [System.ComponentModel.Category("CloseButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "241, 112, 122")]
         [System.ComponentModel.Description("버튼 마우스 클릭 시 배경 색상.")]
         public Color ButtonBackColorDown { get; set; } = Color.Empty;
 

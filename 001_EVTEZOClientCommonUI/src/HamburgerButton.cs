@@ -27,12 +27,12 @@ namespace EVTEZO.Client.Common.UI
         private Color _backColorNormal = Color.Empty;
 
         [System.ComponentModel.Category("HamburgerButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "219, 235, 251")]
         [System.ComponentModel.Description("버튼 마우스 오버 시 배경 색상.")]
         public Color ButtonBackColorHover { get; set; } = Color.Empty;
 
         [System.ComponentModel.Category("HamburgerButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "178, 213, 246")]
         [System.ComponentModel.Description("버튼 마우스 클릭 시 배경 색상.")]
         public Color ButtonBackColorDown { get; set; } = Color.Empty;
 

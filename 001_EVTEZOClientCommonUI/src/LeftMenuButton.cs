@@ -31,7 +31,7 @@ namespace EVTEZO.Client.Common.UI
         }
 
         [System.ComponentModel.Category("LeftMenuButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "219, 235, 251")]
         [System.ComponentModel.Description("버튼 배경 색상(마우스 오버)")]
         public Color BackColorHover
         {
@@ -44,7 +44,7 @@ namespace EVTEZO.Client.Common.UI
         }
 
         [System.ComponentModel.Category("LeftMenuButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "178, 213, 246")]
         [System.ComponentModel.Description("버튼 배경 색상(마우스 다운)")]
         public Color BackColorDown
         {
@@ -57,7 +57,7 @@ namespace EVTEZO.Client.Common.UI
         }
 
         [System.ComponentModel.Category("LeftMenuButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "178, 213, 246")]
         [System.ComponentModel.Description("버튼 배경 색상(선택 됨)")]
         public Color BackColorSelected
         {

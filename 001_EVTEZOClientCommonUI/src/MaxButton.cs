@@ -13,7 +13,7 @@ namespace EVTEZO.Client.Common.UI
         private bool _isHover;
 
         [System.ComponentModel.Category("MaxButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "0, 111, 198")]
         [System.ComponentModel.Description("버튼 배경 색상.")]
         public Color ButtonBackColorNormal
         {
@@ -28,12 +28,12 @@ namespace EVTEZO.Client.Common.UI
         private Color _backColorNormal = Color.Empty;
 
         [System.ComponentModel.Category("MaxButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "51, 140, 209")]
         [System.ComponentModel.Description("버튼 마우스 오버 시 배경 색상.")]
         public Color ButtonBackColorHover { get; set; } = Color.Empty;
 
         [System.ComponentModel.Category("MaxButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "0, 89, 158")]
         [System.ComponentModel.Description("버튼 마우스 클릭 시 배경 색상.")]
         public Color ButtonBackColorDown { get; set; } = Color.Empty;
 

@@ -12,7 +12,7 @@ namespace EVTEZO.Client.Common.UI
         private bool _isHover;
 
         [System.ComponentModel.Category("TextButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "0, 111, 198")]
         [System.ComponentModel.Description("버튼 배경 색상.")]
         public Color ButtonBackColorNormal
         {
@@ -28,7 +28,7 @@ namespace EVTEZO.Client.Common.UI
         }
 
         [System.ComponentModel.Category("TextButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "51, 140, 209")]
         [System.ComponentModel.Description("버튼 마우스 오버 시 배경 색상.")]
         public Color ButtonBackColorHover
         {
@@ -41,7 +41,7 @@ namespace EVTEZO.Client.Common.UI
         }
 
         [System.ComponentModel.Category("TextButton")]
-        [System.ComponentModel.DefaultValue(typeof(Color), "White")]
+        [System.ComponentModel.DefaultValue(typeof(Color), "0, 89, 158")]
         [System.ComponentModel.Description("버튼 마우스 클릭 시 배경 색상.")]
         public Color ButtonBackColorDown
         {
@@ -168,9 +168,9 @@ namespace EVTEZO.Client.Common.UI
             BackColor = _isHover ? _backColorHover : _backColorNormal;
         }
 
-        protected override void OnMouseHover(EventArgs e)
+        protected override void OnMouseEnter(EventArgs e)
         {
-            base.OnMouseHover(e);
+            base.OnMouseEnter(e);
             BackColor = _backColorHover;
             _isHover = true;
         }

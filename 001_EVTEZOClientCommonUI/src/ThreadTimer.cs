@@ -91,7 +91,12 @@ namespace EVTEZO.Client.Common.UI
         {
             if (disposing)
             {
-                _timer?.Dispose();
+                // As in Stop, the lock keeps a tick in flight from re-arming the disposed timer.
+                lock (_lock)
+                {
+                    _isRunningTimer = false;
+                    _timer?.Dispose();
+                }
             }
             base.Dispose(disposing);
         }

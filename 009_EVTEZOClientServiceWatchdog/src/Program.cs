@@ -105,7 +105,13 @@ namespace EVTEZO.Client.Service.Watchdog
                         if (sc.Status == ServiceControllerStatus.Running)
                         {
                             sc.Stop();
-                            sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+                            try
+                            {
+                                sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+                            }
+                            catch (System.ServiceProcess.TimeoutException)
+                            {
+                            }
                         }
 
                         // Deletion is done by sc.exe rather than by the installer. The call blocks

@@ -48,7 +48,7 @@ namespace EVTEZO.Client.Service.Watchdog
                     _configuration.RefreshLogLevel();
 
                     // 1. Process Name으로 체크
-                    Process[] targetProcesses = Process.GetProcessesByName(_configuration.WatchdogTargetServiceName);
+                    Process[] targetProcesses = Process.GetProcessesByName(_configuration.WatchdogTargetProcessName);
                     bool targetProcessFound = false;
                     foreach (Process proc in targetProcesses)
                     {

@@ -27,6 +27,8 @@ namespace EVTEZO.Client.App.Updater
         private static readonly string _basePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
         private static readonly string _tempPath = Path.Combine(_basePath, "_temp");
         private static readonly string _downloadPath = Path.Combine(_basePath, "_download");
+        //日付が変わってもバックアップとダウンロードのフォルダを見失わないよう、フォルダ名には起動時の日付を使う
+        private static readonly DateTime _startTime = DateTime.Now;
 
         #endregion
 
@@ -145,8 +147,8 @@ namespace EVTEZO.Client.App.Updater
                 Directory.Delete(_downloadPath, true);
             }
 
-            var backupPath = Path.Combine(_tempPath, $"backup_{DateTime.Now:yyyy-MM-dd}");
-            var downloadPath = Path.Combine(_downloadPath, $"download_{DateTime.Now:yyyy-MM-dd}");
+            var backupPath = Path.Combine(_tempPath, $"backup_{_startTime:yyyy-MM-dd}");
+            var downloadPath = Path.Combine(_downloadPath, $"download_{_startTime:yyyy-MM-dd}");
             //バックアップの作成
             DirectoryCopy(AppDomain.CurrentDomain.BaseDirectory, backupPath);
 
@@ -157,7 +159,7 @@ namespace EVTEZO.Client.App.Updater
 
         private static void DownloadFiles(UpdateFileInfo updateFileInfo)
         {
-            var downloadPath = Path.Combine(_downloadPath, $"download_{DateTime.Now:yyyy-MM-dd}");
+            var downloadPath = Path.Combine(_downloadPath, $"download_{_startTime:yyyy-MM-dd}");
 
             var endpointAddress = new EndpointAddress(updateFileInfo.UpdateServerEndpoint + "/FileUpdateServer.svc");
             var binding = new BasicHttpsBinding(BasicHttpsSecurityMode.Transport);
@@ -217,7 +219,7 @@ namespace EVTEZO.Client.App.Updater
             KillProcess("EVTEZO.Client.App.UI");
 
             //ダウンロードフォルダからアプリケーションフォルダ
-            var downloadPath = Path.Combine(_downloadPath, $"download_{DateTime.Now:yyyy-MM-dd}");
+            var downloadPath = Path.Combine(_downloadPath, $"download_{_startTime:yyyy-MM-dd}");
             FileMoveToCopy(downloadPath, AppDomain.CurrentDomain.BaseDirectory, true);
 
             //Serviceを起動
@@ -239,7 +241,7 @@ namespace EVTEZO.Client.App.Updater
             StopService(agentService);
 
             //バックアップフォルダからアプリケーションフォルダ
-            var backupPath = Path.Combine(_tempPath, $"backup_{DateTime.Now:yyyy-MM-dd}");
+            var backupPath = Path.Combine(_tempPath, $"backup_{_startTime:yyyy-MM-dd}");
             FileMoveToCopy(backupPath, AppDomain.CurrentDomain.BaseDirectory, true);
 
             //Serviceを起動
@@ -402,7 +404,13 @@ namespace EVTEZO.Client.App.Updater
                     {
                         sc.Stop();
                         //時間内に終了しない場合はexception発生しcatchする
-                        sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+                        try
+                        {
+                            sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+                        }
+                        catch (System.ServiceProcess.TimeoutException)
+                        {
+                        }
 
                         if (sc.Status == ServiceControllerStatus.Stopped)
                         {
@@ -524,7 +532,7 @@ namespace EVTEZO.Client.App.Updater
                 _logger.Info("CLSID: " + guid);
 
 
-                using (var dbKey = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + guid + @"\InprocServer32"))
+                using (var dbKey = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + guid + @"\InprocServer32", true))
                 {
                     var subkeys = dbKey.GetSubKeyNames();
                     _logger.Info($"SubKeyCount: {subkeys.Length}");
@@ -586,17 +594,23 @@ namespace EVTEZO.Client.App.Updater
                 using (var hUserToken = DuplicateProcessToken(GetActiveUserSessionId(), "explorer", out isElevated))
                 {
                     _logger.Debug($"User process is elevated: {isElevated}");
+                    if (hUserToken == null)
+                    {
+                        //ログオン中のユーザーがいない場合は起動しない(ログオン後にサービスが起動する)
+                        return;
+                    }
                     if (hUserToken.IsInvalid)
                     {
                         throw new Exception("Invalid token.");
                     }
 
                     SafeTokenHandle elevationTokenHandle = null;
+                    IntPtr pLinkedToken = IntPtr.Zero;
                     try
                     {
                         if (!isElevated)
                         {
-                            IntPtr pLinkedToken = Marshal.AllocHGlobal(IntPtr.Size);
+                            pLinkedToken = Marshal.AllocHGlobal(IntPtr.Size);
                             int returnLength;
                             if (!NativeMethods.GetTokenInformation(hUserToken, TOKEN_INFORMATION_CLASS.TokenLinkedToken, pLinkedToken, IntPtr.Size, out returnLength))
                             {
@@ -624,6 +638,10 @@ namespace EVTEZO.Client.App.Updater
                     finally
                     {
                         elevationTokenHandle?.Dispose();
+                        if (pLinkedToken != IntPtr.Zero)
+                        {
+                            Marshal.FreeHGlobal(pLinkedToken);
+                        }
                     }
 
                     using (var impersonatedUser = new System.Security.Principal.WindowsIdentity(duplicateTokenHandle.DangerousGetHandle()))
@@ -668,8 +686,10 @@ namespace EVTEZO.Client.App.Updater
                             ref startupInfo,
                             ref pi))
                         {
+                            int error = Marshal.GetLastWin32Error();
                             _logger.Error("Create process as user error.");
-                            throw new Win32Exception(Marshal.GetLastWin32Error());
+                            NativeMethods.DestroyEnvironmentBlock(pEnv);
+                            throw new Win32Exception(error);
                         }
 
                         uint exitCode = 1;

@@ -2,9 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using EVTEZO.Client.Common;
 using EVTEZO.Client.Common.Interface.DataContracts;
+using Microsoft.Win32;
 using Xunit;
 
 namespace EVTEZO.Tests
@@ -66,6 +68,45 @@ namespace EVTEZO.Tests
             Assert.Contains("DownloadFiles Start.", log);
             Assert.DoesNotContain("ApplyUpdates Start.", log);
             Assert.Equal(0, Configuration.GetInstance().AgentUpdateState);
+        }
+
+        [Fact]
+        public void RegisteringTheOverlayHandlerDeletesOlderVersionKeys()
+        {
+            // RegAsm is a script that does nothing, in the folder the .NET Framework key names.
+            string folder = NewFolder();
+            File.WriteAllText(Path.Combine(folder, "RegAsm.exe"), "#!/bin/sh\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(folder, "RegAsm.exe") + "\"").WaitForExit();
+            string handler = Path.Combine(folder, "EVTEZO.Client.SIOHandler.dll");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EVTEZO.Client.Common.dll"), handler);
+            string version = FileVersionInfo.GetVersionInfo(handler).FileVersion;
+            const string ndp = "SOFTWARE\\Microsoft\\NET Framework Setup";
+            const string clsid = "CLSID\\{D37B5F18-073C-4987-B73D-F1BCFDF7F3A3}";
+            try
+            {
+                using (var key = Registry.LocalMachine.CreateSubKey(ndp + "\\NDP\\v4\\Full"))
+                {
+                    key.SetValue("InstallPath", folder);
+                    key.CreateSubKey("1033").Close();
+                }
+                using (var key = Registry.ClassesRoot.CreateSubKey(clsid + "\\InprocServer32"))
+                {
+                    key.CreateSubKey("0.9.0.0").Close();
+                    key.CreateSubKey(version).Close();
+                }
+
+                typeof(EVTEZO.Client.App.Updater.Program).GetMethod("RegisterIconOverlay", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { handler });
+
+                using (var key = Registry.ClassesRoot.OpenSubKey(clsid + "\\InprocServer32"))
+                {
+                    Assert.Equal(new[] { version }, key.GetSubKeyNames());
+                }
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(ndp, false);
+                Registry.ClassesRoot.DeleteSubKeyTree(clsid, false);
+            }
         }
     }
 }

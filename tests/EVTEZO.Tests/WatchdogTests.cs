@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using EVTEZO.Client.Common;
@@ -55,6 +58,36 @@ namespace EVTEZO.Tests
             {
                 watchdog.Stop();
                 Registry.LocalMachine.CreateSubKey("SOFTWARE\\Landatix\\EVTEZO").SetValue("CheckVal", 0);
+            }
+        }
+
+        [Fact]
+        public void PassKillsAnUnverifiedProcessFoundByTheTargetProcessName()
+        {
+            // A copy of sleep under a name of its own stands for a target whose executable name
+            // differs from its service name; it holds no mutex, so the pass kills it.
+            string name = "wd" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string path = Path.Combine(Path.GetTempPath(), name);
+            File.Copy("/bin/sleep", path);
+            Process.Start("chmod", "+x " + path).WaitForExit();
+            var config = ConfigurationTests.Fresh();
+            config.WatchdogInterval = 50;
+            config.WatchdogTargetServiceName = "svc" + name;
+            config.WatchdogTargetProcessName = name;
+            var watchdog = new Watchdog(Logger.Instance, config);
+            using (var target = Process.Start(path, "30"))
+            {
+                watchdog.Start();
+                try
+                {
+                    Assert.True(target.WaitForExit(5000));
+                }
+                finally
+                {
+                    watchdog.Stop();
+                    if (!target.HasExited) target.Kill();
+                    File.Delete(path);
+                }
             }
         }
     }

@@ -68,7 +68,7 @@ namespace EVTEZOSetup
             IntPtr systemMenu = GetSystemMenu(hWnd, false);
             // Passing false to GetSystemMenu changes the live menu rather than restoring the
             // default one.
-            EnableMenuItem(systemMenu, SC_CLOSE, enabled == true ? MF_ENABLED : MF_DISABLED);
+            EnableMenuItem(systemMenu, SC_CLOSE, enabled == true ? MF_ENABLED : MF_DISABLED | MF_GRAYED);
         }
     }
 }

@@ -423,9 +423,15 @@ namespace EVTEZO.Client.Service
                                 if (sc.Status == ServiceControllerStatus.Running)
                                 {
                                     sc.Stop();
-                                    // Waits at most 10 seconds. If the wait times out it throws,
-                                    // and sc.exe delete is never reached.
-                                    sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+                                    // Waits at most 10 seconds. The delete continues even if the
+                                    // wait times out.
+                                    try
+                                    {
+                                        sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+                                    }
+                                    catch (System.ServiceProcess.TimeoutException)
+                                    {
+                                    }
                                 }
 
                                 var psi = new ProcessStartInfo
