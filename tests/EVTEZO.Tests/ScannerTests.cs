@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using EVTEZO.Client.Common;
 using EVTEZO.Client.Common.Interface.DataContracts;
 using EVTEZO.Client.Service.Lib;
+using EVTEZO.Client.Service.Lib.DRM;
 using EVTEZO.Client.Service.Lib.MSIP;
+using EVTEZO.Client.Service.Lib.UsnJournal;
 using Microsoft.Win32;
 using Xunit;
 
@@ -21,11 +25,11 @@ namespace EVTEZO.Tests
         // Labels of the stand-in's mip_labels.txt: General is the default, Confidential protects.
         private const string ConfidentialId = "3b1f4a9e-0003-4c2e-9a51-6d0e5f7a1003";
 
-        // A scanner as the scheduler runs it, with PTA on: the sign-in data the policy server
-        // gave earlier is on disk, and the policy is the one the server sent.
-        private static EVTEZOScanner Initialized(string labelType, string labelId = null)
+        // A scanner as the scheduler runs it, with PTA on unless told: the sign-in data the policy
+        // server gave earlier is on disk, and the policy is the one the server sent.
+        private static EVTEZOScanner Initialized(string labelType, string labelId = null, bool pta = true, List<IDRM> drm = null)
         {
-            Registry.LocalMachine.CreateSubKey("SOFTWARE\\Landatix\\EVTEZO").SetValue("USEPTA", 1);
+            Registry.LocalMachine.CreateSubKey("SOFTWARE\\Landatix\\EVTEZO").SetValue("USEPTA", pta ? 1 : 0);
             var config = ConfigurationTests.Fresh();
             config.SetConfiguration(new PolicyInfo
             {
@@ -46,7 +50,7 @@ namespace EVTEZO.Tests
             Directory.CreateDirectory(EvtezoData);
             new ClientAuthToken { UserPrincipalName = "user@corp.test", UserSid = "S-1-5-21-1-2-3-1001", ClientCredential = "secret" }.Serialize();
 
-            var scanner = new EVTEZOScanner(Logger.Instance, config, null);
+            var scanner = new EVTEZOScanner(Logger.Instance, config, null, drm);
             scanner.Initialize();
             return scanner;
         }
@@ -58,6 +62,44 @@ namespace EVTEZO.Tests
             {
                 Assert.Equal("General", scanner.GetDefaultSensitivityLable().Name);
             }
+        }
+
+        [Fact]
+        public void InitializeWithoutPtaGivesTheDrmModulesNoUser()
+        {
+            var drm = new MarkanyDRM { UserSid = "S-1-5-21-1-2-3-1001" };
+            using (var scanner = Initialized("USERDEFAULT", pta: false, drm: new List<IDRM> { drm }))
+            {
+                Assert.Equal("General", scanner.GetDefaultSensitivityLable().Name);
+                Assert.Null(drm.UserSid);
+            }
+        }
+
+        [Fact]
+        public void AFailedWriteOfTheLabelledFileKeepsTheOriginal()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var file = Path.Combine(folder, "a.txt");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(file, "report body");
+            // A folder already has the name of the protected output, so it can't be written.
+            Directory.CreateDirectory(Path.Combine(folder, "a.ptxt"));
+            var result = new ScanResult { ScanInfo = new ScanResultInfo(), Records = new List<ScanResultRecord>() };
+            try
+            {
+                using (var scanner = Initialized("CUSTOM", ConfidentialId))
+                {
+                    var entries = new List<UsnEntry> { new UsnEntry { Name = "a.txt", FullName = file, FilePath = folder, FileSize = 11 } };
+                    typeof(EVTEZOScanner).GetMethod("ScannerProcess", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scanner, new object[] { entries, result });
+                }
+            }
+            finally
+            {
+                EVTEZOScheduler.ScanStatus.RunningState = 0;
+            }
+
+            Assert.Equal("report body", File.ReadAllText(file));
+            Assert.Equal(0, result.Records.Single().Result);
         }
 
         [Fact]
@@ -102,6 +144,36 @@ namespace EVTEZO.Tests
             var ex = Assert.Throws<Exception>(() => auth.AcquireToken("https://unknown.test", false));
             Assert.StartsWith("Not supported.", ex.Message);
             Assert.Null(auth.UserPrincipalName);
+        }
+
+        [Fact]
+        public void AppTokenIsReadFromTheCacheFileTheSignInHelpersEncrypt()
+        {
+            var cacheFile = Path.Combine(EvtezoData, "mip_data", "tokenCache.dat");
+            var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            var cache = "{\"AccessToken\":{\"app\":{\"home_account_id\":\"\",\"environment\":\"login.microsoftonline.com\",\"client_id\":\"client\"," +
+                "\"credential_type\":\"AccessToken\",\"realm\":\"tenant\",\"target\":\"https://aadrm.com/.default\",\"secret\":\"cached-token\"," +
+                $"\"cached_at\":\"{now}\",\"expires_on\":\"{now + 3600}\",\"extended_expires_on\":\"{now + 3600}\"}}}}}}";
+            Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
+            using (var dpapi = EncryptorFactory.CreateDpapi())
+            {
+                File.WriteAllBytes(cacheFile, dpapi.Encrypt(Encoding.UTF8.GetBytes(cache)));
+            }
+            try
+            {
+                Assert.Equal("cached-token", new AuthDelegateClient("client", "tenant", "secret").AcquireToken(null, null, "https://aadrm.com", null));
+            }
+            finally
+            {
+                File.Delete(cacheFile);
+            }
+        }
+
+        [Fact]
+        public void RetryHandlerThrowsTheDelegatesOwnTimeout()
+        {
+            var ex = Assert.Throws<TimeoutException>(() => new RetryHandler().Invoke<bool>(() => throw new TimeoutException("commit timed out")));
+            Assert.Equal("commit timed out", ex.Message);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
     {
         public string UserPrincipalName { get; set; }
         private readonly IConfidentialClientApplication _app;
-        private readonly object _lock = new object();
+        private static readonly object _lock = new object();
         private readonly string _tokenCachePath = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Landatix", "EVTEZO", "mip_data", "tokenCache.dat");
         /// <summary>
         /// Maps the resource URL the SDK asks for to the scopes requested; any other resource makes
@@ -69,9 +69,9 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 {
                     if (File.Exists(_tokenCachePath))
                     {
-                        // The second argument false keeps existing in-memory entries and merges
-                        // the file's content into them.
-                        args.TokenCache.DeserializeMsalV3(File.ReadAllBytes(_tokenCachePath), false);
+                        // The file holds DPAPI-encrypted bytes. The second argument false keeps
+                        // existing in-memory entries and merges the file's content into them.
+                        args.TokenCache.DeserializeMsalV3(dpapi.Decrypt(File.ReadAllBytes(_tokenCachePath)), false);
                     }
                 }
             }
@@ -94,7 +94,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                         {
                             Directory.CreateDirectory(folder);
                         }
-                        File.WriteAllBytes(_tokenCachePath, args.TokenCache.SerializeMsalV3());
+                        File.WriteAllBytes(_tokenCachePath, dpapi.Encrypt(args.TokenCache.SerializeMsalV3()));
                     }
                 }
             }

@@ -86,8 +86,8 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                             // without "||" throws IndexOutOfRange, and the general catch below
                             // only logs it.
                             var dec = System.Text.Encoding.Default.GetString(decrypted).Split(new[] { "||" }, StringSplitOptions.None);
-                            UserPrincipalName = dec[0];
                             ClientCredential = dec[1];
+                            UserPrincipalName = dec[0];
                         }
                         Common.Logger.Instance.Debug("UPN: " + UserPrincipalName);
                         ((ICommunicationObject)channel).Close();

@@ -17,6 +17,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.ServiceModel.Description;
@@ -367,7 +368,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                     {
                         foreach (var k in subKey.GetSubKeyNames())
                         {
-                            var subKey2 = subKey.OpenSubKey(k);
+                            using var subKey2 = subKey.OpenSubKey(k);
                             var profileImagePath = subKey2.GetValue("ProfileImagePath", "").ToString();
                             if (!string.IsNullOrEmpty(profileImagePath))
                             {
@@ -856,7 +857,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             // The report file name is the scan start time in "yyyyMMddHHmmss". Upload and
             // retention both rely on that name, and a second scan starting in the same second
             // overwrites the first report.
-            File.WriteAllText(Path.Combine(reportPath, string.Format("{0:yyyyMMddHHmmss}", scanResult.ScanInfo.ScanDate)), scanResult.Serialize());
+            File.WriteAllText(Path.Combine(reportPath, string.Format(CultureInfo.InvariantCulture, "{0:yyyyMMddHHmmss}", scanResult.ScanInfo.ScanDate)), scanResult.Serialize());
 
             using (ChannelFactory<IPolicyUpdateServer> channel = new ChannelFactory<IPolicyUpdateServer>(_serviceEndpoint))
             {
@@ -879,7 +880,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                     proxy.UploadReport(_configuration.AgentId, scanResultParam).GetAwaiter().GetResult();
                                 // The date moves even for empty reports that were not sent, so
                                 // they are never retried.
-                                _configuration.LastLogSendDate = targetDate.ToString("yyyyMMddHHmmss", CultureInfo.CurrentCulture);
+                                _configuration.LastLogSendDate = targetDate.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -1139,6 +1140,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 else
                 {
                     handler = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.ReadWrite, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
+                    if (handler.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
                     fileStream = new FileStream(handler, FileAccess.Read);
                 }
                 using (var fileHandler = CreateFileHandler(fileStream, filePath))
@@ -1380,7 +1382,16 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                 // found is reported.
                                 Utils.FindLockers(entry.FullName).ForEach((locker) =>
                                 {
-                                    scanResultRecord.Message = "File locked by [" + locker.MainModule.FileName + "].";
+                                    try
+                                    {
+                                        scanResultRecord.Message = "File locked by [" + locker.MainModule.FileName + "].";
+                                    }
+                                    catch (Win32Exception)
+                                    {
+                                        // A protected or different-bitness process does not
+                                        // give its main module; its name is reported instead.
+                                        scanResultRecord.Message = "File locked by [" + locker.ProcessName + "].";
+                                    }
                                 });
                                 scanResult.ScanInfo.ResultCountSkip++;
                                 break;
@@ -1454,6 +1465,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 else
                 {
                     handler = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.None, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
+                    if (handler.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
                     fileStream = new FileStream(handler, FileAccess.Read);
                 }
                 using (var fileHandler = CreateFileHandler(fileStream, filePath))
@@ -1533,23 +1545,25 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                         }
 
                                         // Both the handle and the stream are released here, before
-                                        // the delete and write below, because the source was
+                                        // the write and delete below, because the source was
                                         // opened with FileShare.None. Disposing again in the
                                         // finally block is harmless.
                                         handler?.Dispose();
                                         fileStream?.Dispose();
 
+                                        // The new bytes are written before the original is
+                                        // deleted, so a failed write leaves the original in place.
+                                        // When the extension is kept, the output has the source's
+                                        // name: it is then written beside it under a temporary name
+                                        // and moved into place once the original is deleted.
+                                        var writtenFile = needCreateFile == tempPath ? needCreateFile + "." + Guid.NewGuid().ToString("N") : needCreateFile;
+                                        LongFile.WriteAllBytes(writtenFile, ms.ToArray());
                                         if (File.Exists(tempPath))
                                         {
                                             File.SetAttributes(tempPath, FileAttributes.Normal);
                                             File.Delete(tempPath);
                                         }
-                                        // The original is deleted before the new bytes are written
-                                        // because the output name can be the same as the source
-                                        // name when the extension is kept. Deleting first lets
-                                        // WriteAllBytes create the file rather than collide with a
-                                        // read-only or still-existing original.
-                                        LongFile.WriteAllBytes(needCreateFile, ms.ToArray());
+                                        if (writtenFile != needCreateFile) File.Move(writtenFile, needCreateFile);
 
                                         // Restore the source's last write and access times so that
                                         // relabelling does not look like a user edit. This only
@@ -1565,9 +1579,12 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                     }
 
                                 }
-                                // This runs even when the retry handler reports failure and
-                                // nothing was written. needCreateFile then still holds the
-                                // original output name.
+                                else
+                                {
+                                    // Nothing was written, so the file keeps its label and the
+                                    // entry is recorded as failed.
+                                    throw new IOException("Commit failed.");
+                                }
                                 fileHandler.NotifyCommitSuccessful(needCreateFile);
                             }
                         }

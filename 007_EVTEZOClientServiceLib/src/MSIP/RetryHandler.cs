@@ -127,6 +127,13 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                         // Only the last filtered failure is kept and rethrown.
                         _exception = ex.UnwrapTargetInvocationException();
                     }
+                    catch (TimeoutException ex)
+                    {
+                        // A timeout thrown by the delegate itself is its failure, not the retry
+                        // deadline that the catch below is for.
+                        _exception = ex;
+                        break;
+                    }
                     Thread.Sleep(SleepTime);
                 }
             }
@@ -134,8 +141,8 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             {
                 // fall through
             }
-            // Reached after the attempts run out or the timeout stops them. _exception is the last
-            // failure, or the seed when no attempt ran.
+            // Reached after the attempts run out, the delegate times out or the timeout stops them.
+            // _exception is the last failure, or the seed when no attempt ran.
             throw HandleException(start, func.Method.Name);
         }
 

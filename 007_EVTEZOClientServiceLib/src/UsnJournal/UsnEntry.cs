@@ -55,7 +55,7 @@ namespace EVTEZO.Client.Service.Lib.UsnJournal
         {
             get
             {
-                return (_fileAttributes & 0x00001000) == 0 ? null : _oldName;
+                return (_reason & Usn.USN_REASON_RENAME_OLD_NAME) == 0 ? null : _oldName;
             }
             set { _oldName = value; }
         }
