@@ -196,6 +196,8 @@ namespace EVTEZO.Tests
         public void ConsoleServiceAnswersOnTheAppCommandEndpoint()
         {
             Registry.ClassesRoot.DeleteSubKeyTree("Directory\\shell\\EVTEZO", false);
+            // No policy file left by another test: the service starts with the default policy.
+            ConfigurationTests.Fresh();
             var bin = AppDomain.CurrentDomain.BaseDirectory;
             var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + System.IO.Path.Combine(bin, "EVTEZO.Client.Service.exe") + "\" /console")
             {
