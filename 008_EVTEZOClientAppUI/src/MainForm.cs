@@ -90,11 +90,13 @@ namespace EVTEZO.Client.App.UI
                 case (int)NativeMethods.WindowMessages.WM_MOUSEMOVE:
                 {
                     var clientSize = Size;
-                    // LParam packs the screen cursor position as two 16-bit halves, so the
-                    // Point(int) constructor splits it into X and Y before it is mapped into
-                    // client coordinates.
-                    var mousePos = new Point(m.LParam.ToInt32());
-                    var formPoint = PointToClient(mousePos);
+                    // LParam packs the cursor position as two signed 16-bit halves, so the
+                    // Point(int) constructor splits it into X and Y; only its low 32 bits are
+                    // taken, as a 64-bit LParam does not fit ToInt32 once a half is negative. Hit
+                    // tests give screen coordinates, mapped here into client coordinates; mouse
+                    // moves give client coordinates already.
+                    var mousePos = new Point(unchecked((int)m.LParam.ToInt64()));
+                    var formPoint = m.Msg == (int)NativeMethods.WindowMessages.WM_MOUSEMOVE ? mousePos : PointToClient(mousePos);
 
                     // Each 10-pixel strip or corner of the window maps to the hit-test code
                     // Windows uses for resizing from that edge. For example, on a 792x560 window
@@ -566,22 +568,24 @@ namespace EVTEZO.Client.App.UI
                     {
                         foreach (var file in filePath.Split('|'))
                         {
-                            // The boundary is written before the file check, so a path that does
-                            // not exist still leaves an empty part in the body.
+                            // The file check comes before the boundary, so a path that does not
+                            // exist leaves no empty part in the body.
+                            if (!File.Exists(file)) continue;
                             rs.Write(boundarybytes, 0, boundarybytes.Length);
 
-                            if (!File.Exists(file)) continue;
                             using (var fileStream = File.OpenRead(file))
                             {
-                                var contentType = "application/octetstream";
+                                var contentType = "application/octet-stream";
 
                                 // The part's Content-Type is taken from the registry entry for the
                                 // file's extension, when there is one. Otherwise the default above
                                 // is used.
-                                var registryKey = Registry.ClassesRoot.OpenSubKey(Path.GetExtension(file));
-                                if ((registryKey != null) && (registryKey.GetValue("Content Type") != null))
+                                using (var registryKey = Registry.ClassesRoot.OpenSubKey(Path.GetExtension(file)))
                                 {
-                                    contentType = registryKey.GetValue("Content Type").ToString();
+                                    if ((registryKey != null) && (registryKey.GetValue("Content Type") != null))
+                                    {
+                                        contentType = registryKey.GetValue("Content Type").ToString();
+                                    }
                                 }
 
                                 // The form field name is the file name without its extension, so
@@ -662,12 +666,20 @@ namespace EVTEZO.Client.App.UI
                 }
                 else
                 {
-                    using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/{"AppCommand"}")))
+                    try
                     {
-                        var proxy = channelFactory.CreateChannel();
-                        var result = proxy.Authenticate().GetAwaiter().GetResult();
-                        ((ICommunicationObject)proxy).Close();
-                        accessToken = result.AccessToken;
+                        using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/{"AppCommand"}")))
+                        {
+                            var proxy = channelFactory.CreateChannel();
+                            var result = proxy.Authenticate().GetAwaiter().GetResult();
+                            ((ICommunicationObject)proxy).Close();
+                            accessToken = result.AccessToken;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        MessageBox.Show(e.Message);
+                        return;
                     }
                 }
 

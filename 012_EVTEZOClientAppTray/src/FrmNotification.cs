@@ -34,8 +34,9 @@ namespace EVTEZO.Client.App.Tray
             MouseLeave += FrmNotification_MouseLeave;
             MouseMove += FrmNotification_MouseMove;
 
-            // Child controls take their own MouseMove, so each is hooked recursively; this keeps
-            // _mouseOver true while the cursor is over a label.
+            // Child controls take their own MouseMove and MouseLeave, so each is hooked
+            // recursively; this keeps _mouseOver true while the cursor is over a label, and clears
+            // it when the cursor leaves the window from one.
             HookMouseMove(Controls);
 
             _opacity = 0.95;
@@ -82,6 +83,7 @@ namespace EVTEZO.Client.App.Tray
             foreach (Control c in controls)
             {
                 c.MouseMove += FrmNotification_MouseMove;
+                c.MouseLeave += FrmNotification_MouseLeave;
                 HookMouseMove(c.Controls);
             }
         }

@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using EVTEZO.Client.App.UI;
 using EVTEZO.Client.App.UI.UIControls.Pages;
 using EVTEZO.Client.Common;
 using EVTEZO.Client.Common.Interface;
@@ -95,6 +99,38 @@ namespace EVTEZO.Tests
             list.SetItemChecked(list.Items.Cast<CheckedComboBoxItem>().ToList().FindIndex(i => i.Name == name), true);
         }
 
+        private static void OpenFilterBox(ReportPage page) =>
+            typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Find<CollapsibleGroupBox>(page, "gbScanRecordFilter"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 12, 7, 0) });
+
+        [Fact]
+        public void ReportPageWithNoReportsAppliesAFilterToAnEmptyGrid()
+        {
+            var aside = ReportsPath + ".aside";
+            if (Directory.Exists(ReportsPath))
+            {
+                Directory.Move(ReportsPath, aside);
+            }
+            var (form, page) = Host(new ReportPage(null));
+            try
+            {
+                page.ShowPage();
+                Assert.Equal(UI.String.REPORT_EMPTYLIST, ((KeyValuePair<string, string>)Find<ComboBox>(page, "ddlScanDate").SelectedItem).Key);
+                OpenFilterBox(page);
+                Find<TextBox>(page, "tbFileName").Text = "plan";
+                Find<Button>(page, "btnApplyFilter").PerformClick();
+                Assert.Equal(0, Find<DataGridView>(page, "scanRecordsGrid").Rows.Count);
+            }
+            finally
+            {
+                form.Dispose();
+                if (Directory.Exists(aside))
+                {
+                    Directory.Move(aside, ReportsPath);
+                }
+            }
+        }
+
         [Fact]
         public void ReportPageListsTheReportsAndItsFiltersNarrowTheGrid()
         {
@@ -121,8 +157,7 @@ namespace EVTEZO.Tests
                 var filterBox = Find<CollapsibleGroupBox>(page, "gbScanRecordFilter");
                 var apply = Find<Button>(page, "btnApplyFilter");
                 Assert.False(apply.Visible);
-                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(filterBox, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 12, 7, 0) });
+                OpenFilterBox(page);
                 Assert.Equal(170, filterBox.Height);
                 Assert.True(apply.Visible);
 
@@ -151,6 +186,40 @@ namespace EVTEZO.Tests
                 File.Delete(Path.Combine(ReportsPath, "20010102030405"));
                 File.Delete(Path.Combine(ReportsPath, "20010203040506"));
             }
+        }
+
+        [Fact]
+        public void MainWindowFindsItsCornerOnAScreenLeftOfAndAboveThePrimary()
+        {
+            using (var form = new MainForm { Location = new Point(-300, -200) })
+            {
+                // WM_NCHITTEST at (-297, -197): both halves of the LParam are negative.
+                var corner = form.PointToScreen(new Point(3, 3));
+                var args = new object[] { Message.Create(form.Handle, 0x84, IntPtr.Zero, new IntPtr((uint)(corner.Y << 16 | (ushort)corner.X))) };
+                typeof(MainForm).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+                Assert.Equal((-297, -197, 13), (corner.X, corner.Y, (int)((Message)args[0]).Result));
+            }
+        }
+
+        [Fact]
+        public void ScanStatusOutlivesTheWindowClosingThePipeDuringAWrite()
+        {
+            var status = new ScanStatus { IsPipeServerReady = true };
+            var window = new NamedPipeServerStream("EVTEZO.Tests.Progress", PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+            var connected = window.BeginWaitForConnection(null, null);
+            using (var client = new NamedPipeClientStream(".", "EVTEZO.Tests.Progress", PipeDirection.Out, PipeOptions.Asynchronous))
+            {
+                client.Connect(1000);
+                window.EndWaitForConnection(connected);
+                // A write larger than the pipe's buffer is still under way when the window closes its end.
+                var write = client.BeginWrite(new byte[1 << 20], 0, 1 << 20, null, client);
+                window.Dispose();
+                Assert.True(write.AsyncWaitHandle.WaitOne(10000));
+                // The pipe hands the ended write to the callback SendMessage gives it, on a pool
+                // thread that this test host, unlike the service, survives an exception on.
+                typeof(ScanStatus).GetMethod("AsyncSend", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(status, new object[] { write });
+            }
+            Assert.False(status.IsPipeServerReady);
         }
 
         [Fact]
@@ -183,11 +252,43 @@ namespace EVTEZO.Tests
                 status.NotifyProgress(8, 3, "C:\\Docs\\plan.docx");
                 WaitFor("progress", () => fileName.Text == "[3/8] C:\\Docs\\plan.docx" && bar.Value == 38);
 
+                // A long path comes whole, though the pipe delivers it in more than one read.
+                var longPath = "C:\\Docs\\" + string.Join("\\", Enumerable.Repeat("quarterly reports 2001", 40)) + "\\plan.docx";
+                status.NotifyProgress(8, 4, longPath);
+                WaitFor("long progress", () => fileName.Text == "[4/8] " + longPath && bar.Value == 50);
+
+                // A malformed message is dropped; the next one still arrives.
+                using (var sender = new NamedPipeClientStream(".", "EVTEZO.Client.App.UI", PipeDirection.Out))
+                {
+                    sender.Connect(1000);
+                    var malformed = Encoding.UTF8.GetBytes("ERROR-PROC|not base64|");
+                    sender.Write(malformed, 0, malformed.Length);
+                }
+                WaitFor("malformed", () => true);
+
                 status.NotifyErrorProgress("label | failed");
                 WaitFor("error", () => button.Text == UI.String.SCAN_BUTTON_ERROR && button.Enabled);
 
                 status.NotifyEndProgress();
                 WaitFor("end", () => startPanel.Visible && !progressPanel.Visible);
+                Assert.True(status.IsPipeServerReady);
+
+                // Stopping a scan while the service is gone tells the user instead of ending the window.
+                host.Close();
+                status.NotifyStartProgress();
+                WaitFor("begin again", () => progressPanel.Visible);
+                status.NotifyErrorProgress("label | failed");
+                WaitFor("error again", () => button.Enabled);
+                var answered = new List<string>();
+                using (var answer = new System.Windows.Forms.Timer { Interval = 100 })
+                {
+                    answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()
+                        .ForEach(box => { answered.Add(box.Text); box.DialogResult = DialogResult.Yes; });
+                    answer.Start();
+                    button.PerformClick();
+                    WaitFor("stop", () => answered.Count == 2);
+                }
+                Assert.Equal(new[] { UI.String.MAIN_FORM_TEXT, UI.String.SCAN_ERROR_TITLE }, answered);
                 Assert.True(status.IsPipeServerReady);
             }
             finally

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using EVTEZO.Client.App.Tray;
@@ -19,6 +20,13 @@ namespace EVTEZO.Tests
             // A second pop-up takes the next slot, above the first.
             Assert.Equal(("MSG0", "MSG1"), (first.Name, second.Name));
             Assert.True(second.Top < first.Top);
+
+            // The cursor passes over the second's text and leaves the window straight from it.
+            var content = second.Controls["LblMessageContent"];
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(content, new object[] { new MouseEventArgs(MouseButtons.None, 0, 5, 5, 0) });
+            typeof(Control).GetMethod("OnMouseLeave", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(content, new object[] { EventArgs.Empty });
 
             // Fade in, hold for 5 s, fade out: each pop-up closes itself.
             var clock = Stopwatch.StartNew();

@@ -120,8 +120,8 @@ namespace EVTEZO.Client.Common.Interface.DataContracts
         }
 
         /// <summary>
-        /// Ends the write and releases the connection; on failure it disables further sends and
-        /// rethrows inside the callback.
+        /// Ends the write and releases the connection; on failure it disables further sends. It runs
+        /// on a pool thread, where nothing would catch a rethrow.
         /// </summary>
         private void AsyncSend(IAsyncResult result)
         {
@@ -139,8 +139,6 @@ namespace EVTEZO.Client.Common.Interface.DataContracts
                 client?.Dispose();
 
                 IsPipeServerReady = false;
-
-                throw;
             }
         }
     }

@@ -89,8 +89,9 @@ namespace EVTEZO.Client.App.UI.Lib
             }
             catch(Exception e)
             {
-                // Any failure is only shown to the user; _window keeps its old value, which may
-                // refer to a window just closed.
+                // Any failure is shown to the user, and no popup is tracked any more, since the
+                // old one may have just been closed.
+                _window = null;
                 MessageBox.Show(e.Message);
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Globalization;
 using System.Collections.Concurrent;
+using System.IO;
 using System.IO.Pipes;
 using System.Diagnostics;
 using System.Security.Principal;
@@ -58,14 +59,9 @@ namespace EVTEZO.Client.App.UI.UIControls
                 {
                     pipeServer.EndWaitForConnection(result);
 
-                    var buffer = new byte[512];
-                    // One read of up to 512 bytes per connection; anything longer is cut off, and
-                    // a multi-byte character may be split at the end.
-                    pipeServer.Read(buffer, 0, buffer.Length);
-
-                    // Decodes the whole buffer, so unused bytes become '\0' characters, which
-                    // TrimEnd then strips.
-                    var msgString = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
+                    // Reads until the sender closes its end, so a message of any length arrives
+                    // whole, however many chunks the pipe delivers it in.
+                    var msgString = new StreamReader(pipeServer, Encoding.UTF8).ReadToEnd();
                     var msgArray = msgString.TrimEnd('\0').Split('|');
                     Logger.Instance.Debug(msgString);
 
@@ -99,8 +95,8 @@ namespace EVTEZO.Client.App.UI.UIControls
                         }
                         else if (msgArray[0].Equals("ERROR-PROC"))
                         {
-                            // A bad Base64 field throws, landing in the catch, which stops the
-                            // server.
+                            // A bad Base64 field throws, landing in the catch, which drops the
+                            // message.
                             var msg = Encoding.UTF8.GetString(Convert.FromBase64String(msgArray[1] ?? ""));
                             ProgressErrorOccurred?.Invoke(this, new ProgressErrorEventArgs(msg));
                         }
@@ -128,8 +124,8 @@ namespace EVTEZO.Client.App.UI.UIControls
                 catch (Exception ex)
                 {
                     Logger.Instance.Error(ex);
-                    // Any failure, including in an event handler, stops listening; only Start can
-                    // resume it.
+                    // Any failure, including a malformed message or an event handler throwing, loses
+                    // only this message: the instance is closed and Start opens a fresh one.
                     _isRunning = false;
 
                     if (pipeServer != null)
@@ -138,6 +134,7 @@ namespace EVTEZO.Client.App.UI.UIControls
                     }
 
                     pipeServer = null;
+                    Start();
                 }
             }
             else

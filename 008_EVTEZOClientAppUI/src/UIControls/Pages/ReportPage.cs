@@ -417,7 +417,11 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
                 filter.Add("FileName LIKE '*" + EscapeLikeValue(tbFileName.Text) + "*'");
             }
 
-            ((BindingSource) scanRecordsGrid.DataSource).Filter = string.Join(" And ", filter.Where(x=> !string.IsNullOrEmpty(x)));
+            // With no report loaded yet (only the placeholder listed) the grid has no source to filter.
+            if (scanRecordsGrid.DataSource is BindingSource source)
+            {
+                source.Filter = string.Join(" And ", filter.Where(x=> !string.IsNullOrEmpty(x)));
+            }
         }
 
         /// <summary>

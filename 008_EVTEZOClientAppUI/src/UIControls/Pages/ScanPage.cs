@@ -765,14 +765,24 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
                 var endpointAddress = new EndpointAddress(string.Format("net.tcp://localhost:{0}/AppCommand",
                     _config.AppCommandServiceHostPort));
 
-                using (var factory = new ChannelFactory<IAppServiceHost>(netTcpBinding, endpointAddress))
+                try
                 {
-                    var client = factory.CreateChannel();
+                    using (var factory = new ChannelFactory<IAppServiceHost>(netTcpBinding, endpointAddress))
+                    {
+                        var client = factory.CreateChannel();
 
-                    // ConfigureAwait(false) lets the continuation run off the UI thread. Only the
-                    // channel is closed there, and no control is touched afterwards.
-                    await client.StopScan().ConfigureAwait(false);
-                    ((ICommunicationObject) client).Close();
+                        // ConfigureAwait(false) lets the continuation run off the UI thread. Only the
+                        // channel is closed there, and no control is touched afterwards; the error box
+                        // below has no owner, so it can be shown from either thread.
+                        await client.StopScan().ConfigureAwait(false);
+                        ((ICommunicationObject) client).Close();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(
+                        string.Format(CultureInfo.CurrentCulture, Program.String.SCAN_ERROR_CONNECTION,
+                            ex.Message), Program.String.SCAN_ERROR_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
