@@ -22,9 +22,10 @@ using UI = EVTEZO.Client.App.UI.Program;
 
 namespace EVTEZO.Tests
 {
-    // MainForm itself cannot be made under Mono (its OnResize calls user32 RedrawWindow), so the
-    // pages are put in a plain form the way MainForm.InitializePageComponent puts them in its
-    // content panel: docked, hidden, then shown through ShowPage.
+    // MainForm can be made but not shown here (its Load signs in through the service and ends the
+    // process without it), so the pages are put in a plain form the way
+    // MainForm.InitializePageComponent puts them in its content panel: docked, hidden, then shown
+    // through ShowPage.
     public class MainWindowTests
     {
         private static readonly string ReportsPath = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Landatix\\EVTEZO\\reports");
