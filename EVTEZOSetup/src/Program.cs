@@ -80,17 +80,17 @@ namespace EVTEZOSetup
             // whose name ends with "<name>.dll" is accepted.
             string resolveName = new AssemblyName(args.Name).Name + ".dll";
 
-            Assembly resource = Assembly.GetExecutingAssembly();
-            string resourceName = resource.GetManifestResourceNames().FirstOrDefault(x => x.EndsWith(resolveName, StringComparison.InvariantCultureIgnoreCase));
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            string resourceName = assembly.GetManifestResourceNames().FirstOrDefault(x => x.EndsWith(resolveName, StringComparison.InvariantCultureIgnoreCase));
 
             if (!string.IsNullOrEmpty(resourceName))
             {
-                using (Stream reourceStream = resource.GetManifestResourceStream(resourceName))
+                using (Stream resourceStream = assembly.GetManifestResourceStream(resourceName))
                 {
                     // The assembly is read whole into memory and loaded from bytes, so it has no
                     // file location on disk.
-                    byte[] assemblyData = new byte[reourceStream.Length];
-                    reourceStream.Read(assemblyData, 0, Convert.ToInt32(reourceStream.Length));
+                    byte[] assemblyData = new byte[resourceStream.Length];
+                    resourceStream.Read(assemblyData, 0, Convert.ToInt32(resourceStream.Length));
                     return Assembly.Load(assemblyData);
                 }
             }

@@ -262,12 +262,12 @@ namespace EVTEZOSetup
         {
             using (RegistryKey ndpKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full"))
             {
-                string installPath = ndpKey?.GetValue("InstallPath") as string;
-                if (string.IsNullOrEmpty(installPath) || !File.Exists(Path.Combine(installPath, "RegAsm.exe")))
+                string frameworkPath = ndpKey?.GetValue("InstallPath") as string;
+                if (string.IsNullOrEmpty(frameworkPath) || !File.Exists(Path.Combine(frameworkPath, "RegAsm.exe")))
                 {
                     return false;
                 }
-                return Run(Path.Combine(installPath, "RegAsm.exe"), "\"" + handlerPath + "\" /codebase") == 0;
+                return Run(Path.Combine(frameworkPath, "RegAsm.exe"), "\"" + handlerPath + "\" /codebase") == 0;
             }
         }
 
