@@ -54,8 +54,8 @@ namespace Uninstall
         public string PAGEER_REGISTER_SIOH { get; } = "An error occurred while unregistering ShellIconOverlayHandler.";
 
         /// <summary>
-        /// Context menu captions; they appear to be matched to menu entries when registry items are
-        /// removed, so a change must be made in both languages together.
+        /// Context menu captions, the texts the service registers; the uninstall removes the menu
+        /// entries by their key, not by these texts.
         /// </summary>
         public string REG_MENU_FILE { get; } = "Convert(DRM->AIP) to approval";
         public string REG_MENU_FOLDER { get; } = "Scan with AIP+";
