@@ -234,7 +234,7 @@ namespace EVTEZO.Client.Service.Auth.UI
             this.Text = "Azure Information Protection Plus";
             this.TopMost = true;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.AuthForm_FormClosing);
-            this.Load += new System.EventHandler(this.MainForm_Load);
+            this.Load += new System.EventHandler(this.AuthForm_Load);
             this.TitlePanel.ResumeLayout(false);
             this.TitlePanel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pbAppIcon)).EndInit();

@@ -181,7 +181,7 @@ namespace EVTEZO.Client.Service.Auth.UI
             Environment.Exit(0);
         }
 
-        private void MainForm_Load(object sender, EventArgs e)
+        private void AuthForm_Load(object sender, EventArgs e)
         {
         }
 
