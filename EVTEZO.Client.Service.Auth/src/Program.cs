@@ -341,12 +341,12 @@ An authentication error occurred using the following parameters.
                 {
                     using (var collection = searcher.Get())
                     {
-                        foreach (ManagementObject oReturn in collection)
+                        foreach (ManagementObject computerSystem in collection)
                         {
                             // DomainRole 1 is a member workstation and 3 a member server; only
                             // these domain-joined roles are treated as able to use
                             // Windows-integrated sign-in.
-                            var role = (ushort)oReturn["DomainRole"];
+                            var role = (ushort)computerSystem["DomainRole"];
 
                             if (role == 1 || role == 3)
                             {
