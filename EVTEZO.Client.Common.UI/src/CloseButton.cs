@@ -61,7 +61,7 @@ namespace EVTEZO.Client.Common.UI
         {
             using (SolidBrush backgroundBrush = new SolidBrush(BackColor))
             {
-                using (Pen fpr = new Pen(ForeColor))
+                using (Pen foregroundPen = new Pen(ForeColor))
                 {
                     // 버튼 표시는 X 모양
                     var x = Width / 2f - 4.5f;
@@ -69,8 +69,8 @@ namespace EVTEZO.Client.Common.UI
 
                     e.Graphics.FillRectangle(backgroundBrush, 0, 0, Width, Height);
 
-                    e.Graphics.DrawLine(fpr, x, y, x + 9f, y + 9f);
-                    e.Graphics.DrawLine(fpr, x, y + 9f, x + 9f, y);
+                    e.Graphics.DrawLine(foregroundPen, x, y, x + 9f, y + 9f);
+                    e.Graphics.DrawLine(foregroundPen, x, y + 9f, x + 9f, y);
                 }
             }
         }

@@ -60,7 +60,7 @@ namespace EVTEZO.Client.Common.UI
         {
             using (SolidBrush backgroundBrush = new SolidBrush(BackColor))
             {
-                using (Pen fpr = new Pen(ForeColor))
+                using (Pen foregroundPen = new Pen(ForeColor))
                 {
                     // 버튼 표시는 ≡모양(햄버거 메뉴)
                     var line_x = Width / 2f - 10f;
@@ -70,9 +70,9 @@ namespace EVTEZO.Client.Common.UI
                     // base.OnPaint is never called.
                     e.Graphics.FillRectangle(backgroundBrush, 0, 0, Width, Height);
 
-                    e.Graphics.DrawLine(fpr, line_x, line_y - 4f, line_x + 20f, line_y - 4f);
-                    e.Graphics.DrawLine(fpr, line_x, line_y, line_x+20f, line_y);
-                    e.Graphics.DrawLine(fpr, line_x, line_y+4f, line_x + 20f, line_y + 4f);
+                    e.Graphics.DrawLine(foregroundPen, line_x, line_y - 4f, line_x + 20f, line_y - 4f);
+                    e.Graphics.DrawLine(foregroundPen, line_x, line_y, line_x+20f, line_y);
+                    e.Graphics.DrawLine(foregroundPen, line_x, line_y+4f, line_x + 20f, line_y + 4f);
                 }
             }
         }

@@ -63,7 +63,7 @@ namespace EVTEZO.Client.Common.UI
         {
             using (SolidBrush backgroundBrush = new SolidBrush(BackColor))
             {
-                using (Pen fpr = new Pen(ForeColor))
+                using (Pen foregroundPen = new Pen(ForeColor))
                 {
                     // 버튼 표시는 □ 모양
                     var box_x = Width / 2f - 4f;
@@ -72,7 +72,7 @@ namespace EVTEZO.Client.Common.UI
                     // The whole area is filled first because base.OnPaint is not called.
                     e.Graphics.FillRectangle(backgroundBrush, 0, 0, Width, Height);
 
-                    e.Graphics.DrawRectangle(fpr, box_x, box_y, 8f, 8f);
+                    e.Graphics.DrawRectangle(foregroundPen, box_x, box_y, 8f, 8f);
                 }
             }
         }

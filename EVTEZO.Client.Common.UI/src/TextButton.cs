@@ -102,7 +102,7 @@ namespace EVTEZO.Client.Common.UI
             {
                 using (SolidBrush backgroundBrush = new SolidBrush(BackColor))
                 {
-                    using (Pen fpr = new Pen(ForeColor))
+                    using (Pen foregroundPen = new Pen(ForeColor))
                     {
                         // Fills the whole area because base.OnPaint is not called, which also
                         // hides the default border and focus rectangle.
@@ -131,7 +131,7 @@ namespace EVTEZO.Client.Common.UI
                 // state.
                 using (SolidBrush backgroundBrush = new SolidBrush(ButtonBackColorDisabled))
                 {
-                    using (Pen fpr = new Pen(ForeColor))
+                    using (Pen foregroundPen = new Pen(ForeColor))
                     {
                         e.Graphics.FillRectangle(backgroundBrush, 0, 0, Width, Height);
 

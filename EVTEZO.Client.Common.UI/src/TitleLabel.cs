@@ -13,7 +13,7 @@ namespace EVTEZO.Client.Common.UI
         {
             if (e != null)
             {
-                using (Pen fpr = new Pen(ForeColor))
+                using (Pen foregroundPen = new Pen(ForeColor))
                 {
                     // An empty or null Text draws nothing, and the background is never painted
                     // here.
