@@ -37,10 +37,10 @@ namespace EVTEZO.Client.App.Tray
             int sessionId = Process.GetCurrentProcess().SessionId;
             // Entry assembly GUID plus session ID allows one tray per logon session. A second
             // launch in that session ends at once.
-            string mutecKeyWord = string.Format("{0}_TRAY_{1}", AssemblyGuid, sessionId);
+            string mutexName = string.Format("{0}_TRAY_{1}", AssemblyGuid, sessionId);
 
             // The mutex is created owned and held until Application.Run returns.
-            Mutex mutex = new Mutex(true, mutecKeyWord, out bool isNewMutex);
+            Mutex mutex = new Mutex(true, mutexName, out bool isNewMutex);
             try
             {
                 if (isNewMutex)

@@ -66,15 +66,15 @@ namespace EVTEZO.Client.App.Tray.UIControls
             {
                 using (Pen pen = new Pen(this.ForeColor))
                 {
-                    // The X is a centered 9x9 cross. At 38x32, pt1 = 14.5 and pt2 = 11.5, so the
+                    // The X is a centered 9x9 cross. At 38x32, x = 14.5 and y = 11.5, so the
                     // lines run between (14.5,11.5) and (23.5,20.5).
-                    Single pt1 = ((this.Width / 2f) - 4.5f);
-                    Single pt2 = ((this.Height / 2f) - 4.5f);
+                    Single x = ((this.Width / 2f) - 4.5f);
+                    Single y = ((this.Height / 2f) - 4.5f);
 
                     // Filling the whole client area hides the base button face.
                     e.Graphics.FillRectangle(brush, 0, 0, this.Width, this.Height);
-                    e.Graphics.DrawLine(pen, pt1, pt2, pt1 + 9, pt2 + 9);
-                    e.Graphics.DrawLine(pen, pt1, pt2 + 9, pt1 + 9, pt2);
+                    e.Graphics.DrawLine(pen, x, y, x + 9, y + 9);
+                    e.Graphics.DrawLine(pen, x, y + 9, x + 9, y);
                 }
             }
         }
