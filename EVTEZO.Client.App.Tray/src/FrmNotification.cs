@@ -50,7 +50,7 @@ namespace EVTEZO.Client.App.Tray
             {
                 name = string.Format("MSG{0}", i);
 
-                if ((FrmNotification)Application.OpenForms[name] == null)
+                if (Application.OpenForms[name] == null)
                 {
                     Name = name;
                     _x = Screen.PrimaryScreen.Bounds.Right - Width - 5;
