@@ -60,7 +60,7 @@ namespace EVTEZO.Tests
         {
             using (var scanner = Initialized("USERDEFAULT"))
             {
-                Assert.Equal("General", scanner.GetDefaultSensitivityLable().Name);
+                Assert.Equal("General", scanner.GetDefaultSensitivityLabel().Name);
             }
         }
 
@@ -70,7 +70,7 @@ namespace EVTEZO.Tests
             var drm = new MarkanyDRM { UserSid = "S-1-5-21-1-2-3-1001" };
             using (var scanner = Initialized("USERDEFAULT", pta: false, drm: new List<IDRM> { drm }))
             {
-                Assert.Equal("General", scanner.GetDefaultSensitivityLable().Name);
+                Assert.Equal("General", scanner.GetDefaultSensitivityLabel().Name);
                 Assert.Null(drm.UserSid);
             }
         }

@@ -404,7 +404,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             return EVTEZOScheduler.ScanStatus.RunningState == 3;
         }
         // 기본레이블 얻기
-        public Label GetDefaultSensitivityLable()
+        public Label GetDefaultSensitivityLabel()
         {
             return _fileEngine?.DefaultSensitivityLabel;
         }
@@ -502,7 +502,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 // NTFS
                 using (var journal = new NtfsUsnJournal(drive))
                 {
-                    var volumnSerialNumber = journal.VolumSerialNumber.ToString(CultureInfo.InvariantCulture);
+                    var volumeSerialNumber = journal.VolumeSerialNumber.ToString(CultureInfo.InvariantCulture);
                     if (!journal.IsUsnJournalActive())
                     {
                         // Creates the journal with a maximum size of 1000 * 1024 and an allocation
@@ -518,9 +518,9 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                         // An incremental read is only possible when this volume has a saved
                         // journal position that is still valid. Otherwise, or when the incremental
                         // read throws, the whole volume is enumerated instead.
-                        if (_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumnSerialNumber))
+                        if (_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumeSerialNumber))
                         {
-                            var previousUsnJournalData = _ntfsUsnJournalState.JournalState.Items[volumnSerialNumber];
+                            var previousUsnJournalData = _ntfsUsnJournalState.JournalState.Items[volumeSerialNumber];
                             if (journal.IsUsnJournalValid(previousUsnJournalData))
                             {
                                 try
@@ -573,13 +573,13 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                     // fast scan. The position is only persisted if ScannerProcess returns true.
                     USN_JOURNAL_DATA_V0 lastUsnJournalData = new USN_JOURNAL_DATA_V0();
                     journal.GetUsnJournalState(ref lastUsnJournalData);
-                    if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumnSerialNumber))
+                    if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumeSerialNumber))
                     {
-                        _ntfsUsnJournalState.JournalState.Items.Add(volumnSerialNumber, lastUsnJournalData);
+                        _ntfsUsnJournalState.JournalState.Items.Add(volumeSerialNumber, lastUsnJournalData);
                     }
                     else
                     {
-                        _ntfsUsnJournalState.JournalState.Items[volumnSerialNumber] = lastUsnJournalData;
+                        _ntfsUsnJournalState.JournalState.Items[volumeSerialNumber] = lastUsnJournalData;
                     }
                 }
             }
@@ -656,7 +656,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 // NTFS
                 using (var journal = new NtfsUsnJournal(drive))
                 {
-                    var volumnSerialNumber = journal.VolumSerialNumber.ToString(CultureInfo.InvariantCulture);
+                    var volumeSerialNumber = journal.VolumeSerialNumber.ToString(CultureInfo.InvariantCulture);
                     if (!journal.IsUsnJournalActive())
                     {
                         journal.CreateUsnJournal(1000 * _sizeUnitLength, 16 * _sizeUnitLength);
@@ -671,13 +671,13 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
                     USN_JOURNAL_DATA_V0 lastUsnJournalData = new USN_JOURNAL_DATA_V0();
                     journal.GetUsnJournalState(ref lastUsnJournalData);
-                    if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumnSerialNumber))
+                    if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumeSerialNumber))
                     {
-                        _ntfsUsnJournalState.JournalState.Items.Add(volumnSerialNumber, lastUsnJournalData);
+                        _ntfsUsnJournalState.JournalState.Items.Add(volumeSerialNumber, lastUsnJournalData);
                     }
                     else
                     {
-                        _ntfsUsnJournalState.JournalState.Items[volumnSerialNumber] = lastUsnJournalData;
+                        _ntfsUsnJournalState.JournalState.Items[volumeSerialNumber] = lastUsnJournalData;
                     }
                 }
             }
@@ -757,7 +757,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             // NTFS
             using (var journal = new NtfsUsnJournal(drvInfo))
             {
-                var volumnSerialNumber = journal.VolumSerialNumber.ToString(CultureInfo.InvariantCulture);
+                var volumeSerialNumber = journal.VolumeSerialNumber.ToString(CultureInfo.InvariantCulture);
                 if (!journal.IsUsnJournalActive())
                 {
                     journal.CreateUsnJournal(1000 * _sizeUnitLength, 16 * _sizeUnitLength);
@@ -772,13 +772,13 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
                 USN_JOURNAL_DATA_V0 lastUsnJournalData = new USN_JOURNAL_DATA_V0();
                 journal.GetUsnJournalState(ref lastUsnJournalData);
-                if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumnSerialNumber))
+                if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumeSerialNumber))
                 {
-                    _ntfsUsnJournalState.JournalState.Items.Add(volumnSerialNumber, lastUsnJournalData);
+                    _ntfsUsnJournalState.JournalState.Items.Add(volumeSerialNumber, lastUsnJournalData);
                 }
                 else
                 {
-                    _ntfsUsnJournalState.JournalState.Items[volumnSerialNumber] = lastUsnJournalData;
+                    _ntfsUsnJournalState.JournalState.Items[volumeSerialNumber] = lastUsnJournalData;
                 }
             }
 
