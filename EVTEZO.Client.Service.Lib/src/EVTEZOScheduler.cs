@@ -17,7 +17,7 @@ namespace EVTEZO.Client.Service.Lib
         /// <summary>
         /// 보안 조치 상태
         /// </summary>
-        public static ScanStatus ScanStatus { get; set; } = new ScanStatus { RunningState = 0, ScanType = ScanType.FastScan, ScanStartDate = DateTime.MinValue };
+        public static ScanStatus ScanStatus { get; set; } = new ScanStatus { RunningState = ScanRunningState.NotRunning, ScanType = ScanType.FastScan, ScanStartDate = DateTime.MinValue };
         #endregion
         #region Public Events
         /// <summary>
@@ -299,7 +299,7 @@ namespace EVTEZO.Client.Service.Lib
             _logger.Debug($"Get RunningState: {ScanStatus.RunningState}");
             // RunningState is the shared guard against overlapping scans; it is set back to 0
             // after the scan whether or not the scan failed.
-            if (ScanStatus.RunningState == 0)
+            if (ScanStatus.RunningState == ScanRunningState.NotRunning)
             {
                 ScanStatus.RunningState = 1;
                 ScanStatus.ScanStartDate = DateTime.Now;
@@ -335,7 +335,7 @@ namespace EVTEZO.Client.Service.Lib
                     _logger.Error(ex);
                 }
 
-                ScanStatus.RunningState = 0;
+                ScanStatus.RunningState = ScanRunningState.NotRunning;
                 // The scan type falls back to FastScan so that a one-off requested type does not
                 // carry over to the next scheduled run.
                 ScanStatus.ScanType = ScanType.FastScan;

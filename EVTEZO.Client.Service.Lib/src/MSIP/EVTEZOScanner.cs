@@ -401,7 +401,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
         public bool IsStopRequested()
         {
-            return EVTEZOScheduler.ScanStatus.RunningState == 3;
+            return EVTEZOScheduler.ScanStatus.RunningState == ScanRunningState.Stopping;
         }
         // 기본레이블 얻기
         public Label GetDefaultSensitivityLabel()
