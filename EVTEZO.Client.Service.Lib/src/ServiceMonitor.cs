@@ -233,12 +233,12 @@ namespace EVTEZO.Client.Service.Lib
                             // Without this desktop the process would land on the service's hidden
                             // desktop and show no UI.
                             si.lpDesktop = @"WinSta0\Default";
-                            si.dwFlags = (int)(STARTUP_FLAG.USE_SHOW_WINDOW | STARTUP_FLAG.USE_STD_HANDLES);
+                            si.dwFlags = STARTUP_FLAG.USE_SHOW_WINDOW | STARTUP_FLAG.USE_STD_HANDLES;
                             si.wShowWindow = (int)SHOW_WINDOW_CMD_ENUM.SW_HIDE;
 
                             var pi = new PROCESS_INFORMATION();
 
-                            if (!Win32Methods.CreateProcessAsUser(hUserToken, @"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EVTEZO.Client.App.Launcher.exe"), @"EVTEZO.Client.App.Launcher.exe """ + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, $"{processName}.exe") + "\"", ref saAttr, ref saAttr, true, (uint)CREATE_PROCESS_FLAGS.CREATE_UNICODE_ENVIRONMENT, envBlock, null, ref si, ref pi))
+                            if (!Win32Methods.CreateProcessAsUser(hUserToken, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EVTEZO.Client.App.Launcher.exe"), @"EVTEZO.Client.App.Launcher.exe """ + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, $"{processName}.exe") + "\"", ref saAttr, ref saAttr, true, (uint)CREATE_PROCESS_FLAGS.CREATE_UNICODE_ENVIRONMENT, envBlock, null, ref si, ref pi))
                             {
                                 var lastError = Marshal.GetLastWin32Error();
                                 _logger.Error("Create process as user error.");

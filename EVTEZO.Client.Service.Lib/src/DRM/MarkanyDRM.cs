@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.Serialization.Json;
-using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using EVTEZO.Client.Service.Lib.FileHelper;
@@ -19,7 +18,7 @@ namespace EVTEZO.Client.Service.Lib.DRM
         /// closing '&gt;'.
         /// </summary>
         private const string _signature = @"<DOCUMENT SAFER V*.+>";
-        private readonly IEncryptor _encryptor = EncryptorFactory.CreateAes256((SecureString) null, (byte[]) null);
+        private readonly IEncryptor _encryptor = EncryptorFactory.CreateAes256(null, null);
 
         public MarkanyDRM() { }
         
