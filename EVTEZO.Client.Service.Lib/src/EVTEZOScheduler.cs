@@ -208,9 +208,9 @@ namespace EVTEZO.Client.Service.Lib
             else //반복 스케줄
             {
                 //시작일의 시간값
-                var tVal = now.Ticks % TimeSpan.TicksPerDay;
+                var nowTimeOfDay = now.Ticks % TimeSpan.TicksPerDay;
                 //설정값의 시간값
-                var tVal2 = schedule.StartDateTime.Ticks % TimeSpan.TicksPerDay;
+                var startTimeOfDay = schedule.StartDateTime.Ticks % TimeSpan.TicksPerDay;
                 if (now < schedule.StartDateTime)
                 {
                     nextInterval = schedule.StartDateTime - now;
@@ -223,40 +223,40 @@ namespace EVTEZO.Client.Service.Lib
                 else
                 {
                     //반복일수 나머지 계산값이 0일인 경우 (반복범위)
-                    var flag = ((now - schedule.StartDateTime.Date).Ticks / TimeSpan.TicksPerDay) % schedule.RepeatDays;
-                    if (flag == 0)
+                    var dayInCycle = ((now - schedule.StartDateTime.Date).Ticks / TimeSpan.TicksPerDay) % schedule.RepeatDays;
+                    if (dayInCycle == 0)
                     {
                         //당일이고 시간이 설정보다 이전일때
-                        if (tVal < tVal2)
+                        if (nowTimeOfDay < startTimeOfDay)
                         {
-                            nextInterval = new TimeSpan(tVal2 - tVal);
+                            nextInterval = new TimeSpan(startTimeOfDay - nowTimeOfDay);
                         }
                         else
                         {
                             if (schedule.UseRepeatTimes) //반복 타임 수행 체크
                             {
-                                long nextVal;
+                                long repeatTicks;
                                 switch (schedule.RepeatTimesType)
                                 {
                                     case "hours":
-                                        nextVal = schedule.RepeatTimes * TimeSpan.TicksPerHour;
+                                        repeatTicks = schedule.RepeatTimes * TimeSpan.TicksPerHour;
                                         break;
                                     case "minutes":
-                                        nextVal = schedule.RepeatTimes * TimeSpan.TicksPerMinute;
+                                        repeatTicks = schedule.RepeatTimes * TimeSpan.TicksPerMinute;
                                         break;
                                     case "seconds":
-                                        nextVal = schedule.RepeatTimes * TimeSpan.TicksPerSecond;
+                                        repeatTicks = schedule.RepeatTimes * TimeSpan.TicksPerSecond;
                                         break;
                                     default:
-                                        nextVal = TimeSpan.TicksPerDay;
+                                        repeatTicks = TimeSpan.TicksPerDay;
                                         break;
                                 }
 
                                 // If the next aligned repeat would pass midnight, it jumps to the
                                 // next cycle day at the start time instead of running today.
-                                if (tVal + nextVal - ((tVal - tVal2) % nextVal) >= TimeSpan.TicksPerDay)
+                                if (nowTimeOfDay + repeatTicks - ((nowTimeOfDay - startTimeOfDay) % repeatTicks) >= TimeSpan.TicksPerDay)
                                 {
-                                    nextInterval = now.Date.AddDays(schedule.RepeatDays).AddTicks(tVal2) - now;
+                                    nextInterval = now.Date.AddDays(schedule.RepeatDays).AddTicks(startTimeOfDay) - now;
                                 }
                                 else
                                 {
@@ -264,12 +264,12 @@ namespace EVTEZO.Client.Service.Lib
                                     // example, with a 9:00 start, a 2-hour repeat and a current
                                     // time of 10:30, the result is 30 minutes, which lands on
                                     // 11:00.
-                                    nextInterval = new TimeSpan(nextVal - ((tVal - tVal2) % nextVal));
+                                    nextInterval = new TimeSpan(repeatTicks - ((nowTimeOfDay - startTimeOfDay) % repeatTicks));
                                 }
                             }
                             else
                             {
-                                nextInterval = now.Date.AddDays(schedule.RepeatDays).AddTicks(tVal2) - now;
+                                nextInterval = now.Date.AddDays(schedule.RepeatDays).AddTicks(startTimeOfDay) - now;
                             }
                         }
                     }
@@ -277,7 +277,7 @@ namespace EVTEZO.Client.Service.Lib
                     {
                         //반복 시작 다음 일정까지 잔여시간 계산
                         //당일의 자정까지 남은 시간 + 남은 반복일 * 하루시간 + 시작시간
-                        nextInterval = now.Date.AddDays(schedule.RepeatDays - flag).AddTicks(tVal2) - now;
+                        nextInterval = now.Date.AddDays(schedule.RepeatDays - dayInCycle).AddTicks(startTimeOfDay) - now;
                     }
                 }
             }
@@ -308,20 +308,20 @@ namespace EVTEZO.Client.Service.Lib
 
                 try
                 {
-                    var stopWatch = DateTime.Now.Ticks;
+                    var startTicks = DateTime.Now.Ticks;
 
-                    using (var sc = new MSIP.EVTEZOScanner(_logger, _configuration, _userInfoUpdater, this._drm))
+                    using (var scanner = new MSIP.EVTEZOScanner(_logger, _configuration, _userInfoUpdater, this._drm))
                     {
                         _drm.ForEach(x =>
                         {
                             _logger.Debug("DRM Type: " + x?.GetType().Name);
                         });
-                        sc.Initialize();
-                        sc.StartScan();
+                        scanner.Initialize();
+                        scanner.StartScan();
 
                         // Scans shorter than 15 seconds are padded to 15 seconds so the UI
                         // progress display stays visible briefly.
-                        var remainedTicks = TimeSpan.FromSeconds(15).Ticks - (DateTime.Now.Ticks - stopWatch);
+                        var remainedTicks = TimeSpan.FromSeconds(15).Ticks - (DateTime.Now.Ticks - startTicks);
                         if (remainedTicks > 0)
                         {
                             // progress 잠시 보여 주기 위한 약지연
