@@ -94,26 +94,26 @@ namespace EVTEZO.Client.Service.Lib
                 var stdOut = netcmd.StandardOutput;
                 var stdError = netcmd.StandardError;
 
-                var rslt = stdOut.ReadToEnd() + stdError.ReadToEnd();
+                var output = stdOut.ReadToEnd() + stdError.ReadToEnd();
                 netcmd.WaitForExit();
                 var exitCode = netcmd.ExitCode;
                 exitCode.ToString(CultureInfo.InvariantCulture);
 
-                foreach (var s in Regex.Split(rslt, "\r\n"))
+                foreach (var line in Regex.Split(output, "\r\n"))
                 {
-                    var tok = Regex.Split(s, "\\s+");
-                    if (tok.Length > 4)
+                    var columns = Regex.Split(line, "\\s+");
+                    if (columns.Length > 4)
                     {
-                        if (tok[1].Equals("UDP") || tok[1].Equals("TCP"))
+                        if (columns[1].Equals("UDP") || columns[1].Equals("TCP"))
                         {
-                            var localAddress = Regex.Replace(tok[2], @"\[(.*?)\]", "1.1.1.1");
+                            var localAddress = Regex.Replace(columns[2], @"\[(.*?)\]", "1.1.1.1");
 
                             var localPort = localAddress.Split(':')[1];
                             if (localPort.Equals(port.ToString(CultureInfo.InvariantCulture)))
                             {
                                 try
                                 {
-                                    using (var pr = Process.GetProcessById(int.Parse(tok[5], CultureInfo.InvariantCulture)))
+                                    using (var pr = Process.GetProcessById(int.Parse(columns[5], CultureInfo.InvariantCulture)))
                                     {
                                         var processName = pr.ProcessName;
                                         pr.Kill();
@@ -126,7 +126,7 @@ namespace EVTEZO.Client.Service.Lib
 
                                 try
                                 {
-                                    using (var searcher = new ManagementObjectSearcher("select Caption, ProcessId from Win32_Process where ParentProcessId = " + int.Parse(tok[5], CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)))
+                                    using (var searcher = new ManagementObjectSearcher("select Caption, ProcessId from Win32_Process where ParentProcessId = " + int.Parse(columns[5], CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)))
                                     {
                                         foreach (var o in searcher.Get())
                                         {
@@ -154,9 +154,9 @@ namespace EVTEZO.Client.Service.Lib
         {
             return Task.Run(() => 
                 {
-                    var result1 = _policyUpdateManager.UpdatePolicyAsyncManual().GetAwaiter().GetResult();
-                    var result2 = _fileUpdateManager.UpdateFileAsyncManual().GetAwaiter().GetResult();
-                    return result1 && result2;
+                    var policyUpdated = _policyUpdateManager.UpdatePolicyAsyncManual().GetAwaiter().GetResult();
+                    var filesUpdated = _fileUpdateManager.UpdateFileAsyncManual().GetAwaiter().GetResult();
+                    return policyUpdated && filesUpdated;
                 }
             );
         }

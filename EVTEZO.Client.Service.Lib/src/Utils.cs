@@ -137,7 +137,7 @@ namespace EVTEZO.Client.Service.Lib
             try
             {
                 const int errorMoreData = 234;
-                uint pnProcInfoNeeded = 0, pnProcInfo = 0, lpdwRebootReasons = RM_REBOOT_REASON.RmRebootReasonNone;
+                uint emptyBufferSize = 0, pnProcInfo = 0, lpdwRebootReasons = RM_REBOOT_REASON.RmRebootReasonNone;
 
                 string[] resources = { fileName }; // Just checking on one resource.
 
@@ -147,17 +147,15 @@ namespace EVTEZO.Client.Service.Lib
 
                 // The first call passes no buffer only to learn how many processes hold the file;
                 // 0 means none.
-                result = Win32Methods.RmGetList(session, out uint dwReason, ref pnProcInfoNeeded, null, ref lpdwRebootReasons);
+                result = Win32Methods.RmGetList(session, out uint pnProcInfoNeeded, ref emptyBufferSize, null, ref lpdwRebootReasons);
 
                 if (result == errorMoreData)
                 {
-                    // dwReason here holds the count returned by the first call, not a reboot
-                    // reason.
-                    var processInfo = new RM_PROCESS_INFO[dwReason];
+                    var processInfo = new RM_PROCESS_INFO[pnProcInfoNeeded];
 
-                    pnProcInfo = dwReason;
+                    pnProcInfo = pnProcInfoNeeded;
 
-                    result = Win32Methods.RmGetList(session, out dwReason, ref pnProcInfo, processInfo, ref lpdwRebootReasons);
+                    result = Win32Methods.RmGetList(session, out pnProcInfoNeeded, ref pnProcInfo, processInfo, ref lpdwRebootReasons);
 
                     if (result != 0) throw new Exception(string.Format("Error {0} listing lock processes", result));
 
@@ -242,9 +240,9 @@ namespace EVTEZO.Client.Service.Lib
                 {
                     foreach (ManagementObject singlePartition in queryObj.GetRelated("Win32_DiskPartition"))
                     {
-                        foreach (ManagementObject qObjPartition in singlePartition.GetRelated("Win32_LogicalDisk"))
+                        foreach (ManagementObject logicalDisk in singlePartition.GetRelated("Win32_LogicalDisk"))
                         {
-                            var drive = new DriveInfo(qObjPartition["Name"].ToString());
+                            var drive = new DriveInfo(logicalDisk["Name"].ToString());
 
                             // DriveFormat throws on a drive that is not ready, so readiness is
                             // checked first.
