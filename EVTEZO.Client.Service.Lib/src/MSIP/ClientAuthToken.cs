@@ -44,9 +44,9 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 var serializer = new DataContractJsonSerializer(GetType());
                 serializer.WriteObject(ms, this);
                 var bytes = ms.ToArray();
-                var encrypted1 = aes.Encrypt(bytes);
-                var encrypted2 = dpapi.Encrypt(encrypted1);
-                File.WriteAllBytes(_filePath, encrypted2);
+                var aesEncrypted = aes.Encrypt(bytes);
+                var dpapiEncrypted = dpapi.Encrypt(aesEncrypted);
+                File.WriteAllBytes(_filePath, dpapiEncrypted);
             }
         }
 
@@ -79,15 +79,15 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                         var channel = factory.CreateChannel();
                         using (var aes = Common.EncryptorFactory.CreateAes256())
                         {
-                            var obj = new RequestAuth { AgentId = agentId, Sid = sid, RequestDate = DateTimeOffset.Now };
-                            var result = channel.RequestAuth(aes.Encrypt(obj.SerializeToBytes())).GetAwaiter().GetResult();
+                            var request = new RequestAuth { AgentId = agentId, Sid = sid, RequestDate = DateTimeOffset.Now };
+                            var result = channel.RequestAuth(aes.Encrypt(request.SerializeToBytes())).GetAwaiter().GetResult();
                             var decrypted = aes.Decrypt(result);
                             // The decrypted reply is expected to be "upn||credential". A reply
                             // without "||" throws IndexOutOfRange, and the general catch below
                             // only logs it.
-                            var dec = System.Text.Encoding.Default.GetString(decrypted).Split(new[] { "||" }, StringSplitOptions.None);
-                            ClientCredential = dec[1];
-                            UserPrincipalName = dec[0];
+                            var upnAndCredential = System.Text.Encoding.Default.GetString(decrypted).Split(new[] { "||" }, StringSplitOptions.None);
+                            ClientCredential = upnAndCredential[1];
+                            UserPrincipalName = upnAndCredential[0];
                         }
                         Common.Logger.Instance.Debug("UPN: " + UserPrincipalName);
                         ((ICommunicationObject)channel).Close();
@@ -234,9 +234,9 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                     using (var dpapi = Common.EncryptorFactory.CreateDpapi())
                     using (var aes = Common.EncryptorFactory.CreateAes256())
                     {
-                        var bytes1 = File.ReadAllBytes(_filePath);
-                        var bytes2 = dpapi.Decrypt(bytes1);
-                        using (var ms = new MemoryStream(aes.Decrypt(bytes2)))
+                        var fileBytes = File.ReadAllBytes(_filePath);
+                        var aesEncrypted = dpapi.Decrypt(fileBytes);
+                        using (var ms = new MemoryStream(aes.Decrypt(aesEncrypted)))
                         {
                             var serializer = new DataContractJsonSerializer(typeof(ClientAuthToken));
                             return (ClientAuthToken)serializer.ReadObject(ms);

@@ -48,11 +48,11 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 objectManager.RegisterObject(ex, 1, serializationInfo);
                 objectManager.DoFixups();
             }
-            catch (Exception ex2)
+            catch (Exception preserveError)
             {
-                Common.Logger.Instance.Debug(string.Format("Failed to preserve StackTrace for Exception:[{0}], ", ex2.GetType()));
-                Common.Logger.Instance.Debug(ex2.Message);
-                Common.Logger.Instance.Debug(ex2.StackTrace);
+                Common.Logger.Instance.Debug(string.Format("Failed to preserve StackTrace for Exception:[{0}], ", preserveError.GetType()));
+                Common.Logger.Instance.Debug(preserveError.Message);
+                Common.Logger.Instance.Debug(preserveError.StackTrace);
             }
             return ex;
         }
