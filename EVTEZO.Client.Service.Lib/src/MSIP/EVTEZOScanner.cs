@@ -252,11 +252,11 @@ namespace EVTEZO.Client.Service.Lib.MSIP
         public void SetServiceEndpoint(string serverEndpointAddress)
         {
             EndpointAddress endpoint = new EndpointAddress(serverEndpointAddress);
-            BasicHttpsBinding myBinding = new BasicHttpsBinding(BasicHttpsSecurityMode.Transport);
-            myBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
+            BasicHttpsBinding binding = new BasicHttpsBinding(BasicHttpsSecurityMode.Transport);
+            binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
             // Create the endpoint with the proper bindings
             _serviceEndpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof(IPolicyUpdateServer)),
-                myBinding, endpoint);
+                binding, endpoint);
         }
         #endregion
 
@@ -357,40 +357,40 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             });
 
             // 제외 경로
-            List<string> tempPathList = new List<string>();
+            List<string> excludePathList = new List<string>();
             _configuration.ScanExcludePaths.ForEach((path) =>
             {
                 if (path.Equals("%APPDATA%", StringComparison.InvariantCultureIgnoreCase))
                 {
                     // "%APPDATA%" expands to an AppData folder for every profile in ProfileList,
                     // not just the service account's own.
-                    using (var subKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList"))
+                    using (var profileListKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList"))
                     {
-                        foreach (var k in subKey.GetSubKeyNames())
+                        foreach (var profileSid in profileListKey.GetSubKeyNames())
                         {
-                            using var subKey2 = subKey.OpenSubKey(k);
-                            var profileImagePath = subKey2.GetValue("ProfileImagePath", "").ToString();
+                            using var profileKey = profileListKey.OpenSubKey(profileSid);
+                            var profileImagePath = profileKey.GetValue("ProfileImagePath", "").ToString();
                             if (!string.IsNullOrEmpty(profileImagePath))
                             {
 
                                 var userAppDataPath = Path.Combine(Environment.ExpandEnvironmentVariables(profileImagePath), "APPDATA") + "\\";
-                                tempPathList.Add(userAppDataPath.ToUpperInvariant());
+                                excludePathList.Add(userAppDataPath.ToUpperInvariant());
                             }
                         }
                     }
                 }
                 else
                 {
-                    var tempPath = Environment.ExpandEnvironmentVariables(path);
-                    tempPath = tempPath.EndsWith("\\", StringComparison.InvariantCulture) ? tempPath : tempPath + "\\";
-                    tempPathList.Add(tempPath.ToUpperInvariant());
+                    var excludePath = Environment.ExpandEnvironmentVariables(path);
+                    excludePath = excludePath.EndsWith("\\", StringComparison.InvariantCulture) ? excludePath : excludePath + "\\";
+                    excludePathList.Add(excludePath.ToUpperInvariant());
                 }
             });
-            tempPathList.ForEach(path =>
+            excludePathList.ForEach(path =>
             {
                 // Drop any exclusion already covered by a shorter one. For example, "C:\USERS\"
                 // makes "C:\USERS\A\APPDATA\" redundant. Exact duplicates are both kept.
-                if (!tempPathList.Any(x => x.Length < path.Length && path.StartsWith(x, StringComparison.InvariantCulture)))
+                if (!excludePathList.Any(x => x.Length < path.Length && path.StartsWith(x, StringComparison.InvariantCulture)))
                 {
                     _excludePaths.Add(path);
                 }
@@ -820,25 +820,25 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             if (scanResult.ScanInfo.FileCount == 0)
             {
                 //파일없는 검사 기록 전부 제거
-                List<string> keylist = new List<string>();
+                List<string> reportNames = new List<string>();
                 foreach (var x in reportDirectory.EnumerateFiles("*.*", SearchOption.TopDirectoryOnly))
                 {
                     if (DateTime.TryParseExact(x.Name, "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var targetDate))
                     {
-                        keylist.Add(x.Name);
+                        reportNames.Add(x.Name);
                     }
                 }
-                if (keylist.Count > 0)
+                if (reportNames.Count > 0)
                 {
-                    keylist.Sort();
-                    keylist.Reverse();
-                    foreach (var key in keylist)
+                    reportNames.Sort();
+                    reportNames.Reverse();
+                    foreach (var key in reportNames)
                     {
                         string emptyFilePath = Path.Combine(reportPath, key);
                         try
                         {
-                            var _try = BaseDataContract.Deserialize<ScanResult>(File.ReadAllBytes(emptyFilePath));
-                            if (_try.ScanInfo.FileCount == 0)
+                            var report = BaseDataContract.Deserialize<ScanResult>(File.ReadAllBytes(emptyFilePath));
+                            if (report.ScanInfo.FileCount == 0)
                             {
                                 File.SetAttributes(emptyFilePath, FileAttributes.Normal);
                                 File.Delete(emptyFilePath);
@@ -982,22 +982,22 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
             var attributes = LongFile.GetAttributes(fullName);
 
-            long size_ = 0;
-            DateTime[] datetimes_ = null;
+            long size = 0;
+            DateTime[] fileTimes = null;
             try
             {
-                size_ = LongFile.GetFileSize(fullName);
-                datetimes_ = LongFile.GetLastFileTime(fullName);
+                size = LongFile.GetFileSize(fullName);
+                fileTimes = LongFile.GetLastFileTime(fullName);
 
-                usnEntry.LastFileAccessTime = datetimes_[0];
-                usnEntry.LastFileWriteTime = datetimes_[1];
+                usnEntry.LastFileAccessTime = fileTimes[0];
+                usnEntry.LastFileWriteTime = fileTimes[1];
             }
             catch (Exception)
             {
             }
             // A size of 0 also results when reading size or times threw, because the catch above
-            // leaves size_ at 0. Unreadable files are therefore skipped as empty.
-            if (size_ == 0)
+            // leaves size at 0. Unreadable files are therefore skipped as empty.
+            if (size == 0)
             {
                 _logger.Debug(usnEntry.Name + ",skip(파일크기_ZERO)");
                 return false;
@@ -1042,7 +1042,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             }
 
             usnEntry.FullName = fullName;
-            usnEntry.FileSize = size_;
+            usnEntry.FileSize = size;
             usnEntry.FilePath = path;
             foreach (var d in _drm ?? Enumerable.Empty<IDRM>())
             {
@@ -1125,7 +1125,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
         private bool CheckLabelOrProtected(string filePath, UsnEntry usnEntry)
         {
             FileStream fileStream = null;
-            SafeFileHandle handler = null;
+            SafeFileHandle fileHandle = null;
             try
             {
                 // Paths of 260 characters or more go through CreateFile with the long-path form,
@@ -1139,9 +1139,9 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 }
                 else
                 {
-                    handler = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.ReadWrite, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
-                    if (handler.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
-                    fileStream = new FileStream(handler, FileAccess.Read);
+                    fileHandle = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.ReadWrite, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
+                    if (fileHandle.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                    fileStream = new FileStream(fileHandle, FileAccess.Read);
                 }
                 using (var fileHandler = CreateFileHandler(fileStream, filePath))
                 {
@@ -1162,7 +1162,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             }
             finally
             {
-                handler?.Dispose();
+                fileHandle?.Dispose();
                 fileStream?.Dispose();
             }
 
@@ -1259,7 +1259,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                             {
                                 try
                                 {
-                                    bool skip = false;
+                                    bool decrypted = false;
                                     // Decrypt repeatedly until no DRM module still recognises the
                                     // file. This handles files wrapped by more than one DRM. The
                                     // loop only ends when every IsDrmFile call returns false; a
@@ -1267,14 +1267,14 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                     // indefinitely.
                                     do
                                     {
-                                        skip = false;
+                                        decrypted = false;
                                         foreach (var d in _drm)
                                         {
                                             if (!d.IsDrmFile(entry.FullName)) continue;
-                                            skip = true;
+                                            decrypted = true;
                                             d.Decrypt(entry.FullName);
                                         }
-                                    } while (skip);
+                                    } while (decrypted);
                                     scanResultRecord.DRMAfter = false;
                                     scanResult.ScanInfo.ResultCountDRM++;
                                 }
@@ -1449,10 +1449,10 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
         #region SetLabel - 레이블 등록 및 암호화
 
-        private void SetLabel(string filePath, DateTime? lastFileWriteTime, DateTime? lastFileAccessTime, Label label, ScanResultRecord scanResult)
+        private void SetLabel(string filePath, DateTime? lastFileWriteTime, DateTime? lastFileAccessTime, Label label, ScanResultRecord scanResultRecord)
         {
             FileStream fileStream = null;
-            SafeFileHandle handler = null;
+            SafeFileHandle fileHandle = null;
             try
             {
                 if (filePath.Length < 260)
@@ -1464,13 +1464,13 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 }
                 else
                 {
-                    handler = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.None, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
-                    if (handler.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
-                    fileStream = new FileStream(handler, FileAccess.Read);
+                    fileHandle = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.None, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
+                    if (fileHandle.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                    fileStream = new FileStream(fileHandle, FileAccess.Read);
                 }
                 using (var fileHandler = CreateFileHandler(fileStream, filePath))
                 {
-                    var tempPath = fileHandler.OutputFileName;
+                    var sourcePath = fileHandler.OutputFileName;
                     var needCreateFile = fileHandler.OutputFileName;
                     var fileName = LongFile.GetFileName(fileHandler.OutputFileName);
 
@@ -1490,10 +1490,10 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                         // Result 1 below.
                         if (!noprotect || (noprotect && _labelOnlyExts.Any(x => x.Equals(fileExt))))
                         {
-                            var _retryHandler = new RetryHandler();
+                            var retryHandler = new RetryHandler();
                             using (var ms = new MemoryStream())
                             {
-                                if (_retryHandler.Invoke(() => fileHandler.CommitAsync(ms).GetAwaiter().GetResult()))
+                                if (retryHandler.Invoke(() => fileHandler.CommitAsync(ms).GetAwaiter().GetResult()))
                                 {
                                     // An empty commit result is treated as fatal. The
                                     // ZeroByteException escapes ScannerProcess's per-file catch
@@ -1548,7 +1548,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                         // the write and delete below, because the source was
                                         // opened with FileShare.None. Disposing again in the
                                         // finally block is harmless.
-                                        handler?.Dispose();
+                                        fileHandle?.Dispose();
                                         fileStream?.Dispose();
 
                                         // The new bytes are written before the original is
@@ -1556,12 +1556,12 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                         // When the extension is kept, the output has the source's
                                         // name: it is then written beside it under a temporary name
                                         // and moved into place once the original is deleted.
-                                        var writtenFile = needCreateFile == tempPath ? needCreateFile + "." + Guid.NewGuid().ToString("N") : needCreateFile;
+                                        var writtenFile = needCreateFile == sourcePath ? needCreateFile + "." + Guid.NewGuid().ToString("N") : needCreateFile;
                                         LongFile.WriteAllBytes(writtenFile, ms.ToArray());
-                                        if (File.Exists(tempPath))
+                                        if (File.Exists(sourcePath))
                                         {
-                                            File.SetAttributes(tempPath, FileAttributes.Normal);
-                                            File.Delete(tempPath);
+                                            File.SetAttributes(sourcePath, FileAttributes.Normal);
+                                            File.Delete(sourcePath);
                                         }
                                         if (writtenFile != needCreateFile) File.Move(writtenFile, needCreateFile);
 
@@ -1575,7 +1575,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                     }
                                     else
                                     {
-                                        throw new ZeroByteException(tempPath, "MIP 오류로 0kb 파일이 발생하여 검사를 중단합니다.");
+                                        throw new ZeroByteException(sourcePath, "MIP 오류로 0kb 파일이 발생하여 검사를 중단합니다.");
                                     }
 
                                 }
@@ -1591,14 +1591,14 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                     }
 
 
-                    scanResult.LabelAfter = label?.Name;
-                    scanResult.ProtectAfter = fileHandler.Label.IsProtectionAppliedFromLabel;
-                    scanResult.Result = 1;
+                    scanResultRecord.LabelAfter = label?.Name;
+                    scanResultRecord.ProtectAfter = fileHandler.Label.IsProtectionAppliedFromLabel;
+                    scanResultRecord.Result = 1;
                 }
             }
             finally
             {
-                handler?.Dispose();
+                fileHandle?.Dispose();
                 fileStream?.Dispose();
             }
         }
@@ -1629,8 +1629,8 @@ namespace EVTEZO.Client.Service.Lib.MSIP
         /// </summary>
         private IFileHandler CreateFileHandler(FileStream stream, string filePath, bool isAuditDiscoveryEnabled = false)
         {
-            var _retryHandler = new RetryHandler();
-            return _retryHandler.Invoke(() => _fileEngine.CreateFileHandlerAsync(stream, filePath, isAuditDiscoveryEnabled, null, isAuditDiscoveryEnabled).GetAwaiter().GetResult());
+            var retryHandler = new RetryHandler();
+            return retryHandler.Invoke(() => _fileEngine.CreateFileHandlerAsync(stream, filePath, isAuditDiscoveryEnabled, null, isAuditDiscoveryEnabled).GetAwaiter().GetResult());
         }
         #endregion
 
