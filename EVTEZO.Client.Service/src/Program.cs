@@ -175,21 +175,21 @@ namespace EVTEZO.Client.Service
                 {
                     // The icon and launcher paths are resolved next to this service's assembly, so
                     // the UI executables must be installed in the same directory.
-                    var prePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                    var serviceDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
                     Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\Directory\shell\EVTEZO", "", _strings.REG_MENU_FOLDER, Microsoft.Win32.RegistryValueKind.ExpandString);
-                    Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\Directory\shell\EVTEZO", "Icon", Path.Combine(prePath, "EVTEZO.Client.App.UI.exe"), Microsoft.Win32.RegistryValueKind.ExpandString);
+                    Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\Directory\shell\EVTEZO", "Icon", Path.Combine(serviceDirectory, "EVTEZO.Client.App.UI.exe"), Microsoft.Win32.RegistryValueKind.ExpandString);
                     // "%1" receives the right-clicked folder path, and the /menu:scan switch tells
                     // the launcher which action to perform.
-                    Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\Directory\shell\EVTEZO\command", "", "\"" + Path.Combine(prePath, "EVTEZO.Client.App.UI.Launcher.exe") + "\" \"%1\" \"/menu:scan\" /timeout 1000", Microsoft.Win32.RegistryValueKind.ExpandString);
+                    Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\Directory\shell\EVTEZO\command", "", "\"" + Path.Combine(serviceDirectory, "EVTEZO.Client.App.UI.Launcher.exe") + "\" \"%1\" \"/menu:scan\" /timeout 1000", Microsoft.Win32.RegistryValueKind.ExpandString);
 
                     // The folder scan entry is written whenever the menu is enabled; only the
                     // per-file approval entry under "*" depends on UseApproval.
                     if (_configuration.UseApproval) // 보안조치 사용여부에 따라 EVTEZO 하위클래스에 [보안 조치] 메뉴 생성 또는 삭제됨
                     {
                         Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\*\shell\EVTEZO", "", _strings.REG_MENU_FILE, Microsoft.Win32.RegistryValueKind.ExpandString);
-                        Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\*\shell\EVTEZO", "Icon", Path.Combine(prePath, "EVTEZO.Client.App.UI.exe"), Microsoft.Win32.RegistryValueKind.ExpandString);
-                        Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\*\shell\EVTEZO\command", "", "\"" + Path.Combine(prePath, "EVTEZO.Client.App.UI.Launcher.exe") + "\" \"%1\" \"/menu:approval\" /timeout 1000", Microsoft.Win32.RegistryValueKind.ExpandString);
+                        Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\*\shell\EVTEZO", "Icon", Path.Combine(serviceDirectory, "EVTEZO.Client.App.UI.exe"), Microsoft.Win32.RegistryValueKind.ExpandString);
+                        Microsoft.Win32.Registry.SetValue(@"HKEY_CLASSES_ROOT\*\shell\EVTEZO\command", "", "\"" + Path.Combine(serviceDirectory, "EVTEZO.Client.App.UI.Launcher.exe") + "\" \"%1\" \"/menu:approval\" /timeout 1000", Microsoft.Win32.RegistryValueKind.ExpandString);
                     }
                     else
                     {
@@ -383,20 +383,20 @@ namespace EVTEZO.Client.Service
                                 EventLog.DeleteEventSource(WindowsService.Instance.ServiceName);
                             }
 
-                            using (var ti = new TransactedInstaller())
+                            using (var transactedInstaller = new TransactedInstaller())
                             {
-                                using (var mi = new WindowsServiceInstaller())
+                                using (var serviceInstaller = new WindowsServiceInstaller())
                                 {
-                                    ti.Installers.Add(mi);
+                                    transactedInstaller.Installers.Add(serviceInstaller);
                                     // The /assemblypath value tells the service installer which
                                     // executable to register as the service binary.
                                     var path = String.Format("/assemblypath={0}", Assembly.GetExecutingAssembly().Location);
                                     String[] cmdline = { path };
                                     var context = new InstallContext(null, cmdline);
-                                    mi.Context = context;
+                                    serviceInstaller.Context = context;
                                     // Install is called directly on the inner installer with an
                                     // empty state dictionary, and Commit is never called.
-                                    mi.Install(new Hashtable());
+                                    serviceInstaller.Install(new Hashtable());
 
                                     using (var sc = new ServiceController(WindowsService.Instance.ServiceName))
                                     {
@@ -509,10 +509,10 @@ namespace EVTEZO.Client.Service
             {
                 using (Stream stream = asm.GetManifestResourceStream(resourceName))
                 {
-                    byte[] bData = new byte[stream.Length];
+                    byte[] assemblyBytes = new byte[stream.Length];
                     // A single Read call is assumed to fill the whole buffer.
-                    stream.Read(bData, 0, bData.Length);
-                    return Assembly.Load(bData);
+                    stream.Read(assemblyBytes, 0, assemblyBytes.Length);
+                    return Assembly.Load(assemblyBytes);
                 }
             }
 
