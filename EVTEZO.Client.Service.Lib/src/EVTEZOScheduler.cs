@@ -23,7 +23,7 @@ namespace EVTEZO.Client.Service.Lib
         /// <summary>
         /// 주기 실행 이벤트
         /// </summary>
-        public event EventHandler TaskTriggerd;
+        public event EventHandler TaskTriggered;
         #endregion
 
         #region Private Fields
@@ -63,7 +63,7 @@ namespace EVTEZO.Client.Service.Lib
                 Timeout.Infinite,
                 Timeout.Infinite
             );
-            TaskTriggerd += EVTEZOScanner_TaskTriggerd;
+            TaskTriggered += EVTEZOScanner_TaskTriggered;
 
             if (withStart && _configuration.UseState)
             {
@@ -293,7 +293,7 @@ namespace EVTEZO.Client.Service.Lib
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void EVTEZOScanner_TaskTriggerd(object sender, EventArgs e)
+        private void EVTEZOScanner_TaskTriggered(object sender, EventArgs e)
         {
             _logger.Info(@"EVTEZOScanner_TaskTriggerd - START");
             _logger.Debug($"Get RunningState: {ScanStatus.RunningState}");
@@ -385,7 +385,7 @@ namespace EVTEZO.Client.Service.Lib
                 // distant date, so no scan is run.
                 if (enableTask)
                 {
-                    TaskTriggerd?.Invoke(this, new EventArgs());
+                    TaskTriggered?.Invoke(this, new EventArgs());
                 }
             }
             catch (Exception ex)

@@ -61,7 +61,7 @@ namespace EVTEZO.Tests
             using (var scheduler = new EVTEZOScheduler(Logger.Instance, config, null, withStart: false))
             using (var fired = new ManualResetEventSlim())
             {
-                typeof(EVTEZOScheduler).GetField("TaskTriggerd", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scheduler, (EventHandler)((s, e) => fired.Set()));
+                typeof(EVTEZOScheduler).GetField("TaskTriggered", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scheduler, (EventHandler)((s, e) => fired.Set()));
                 scheduler.Start();
                 try
                 {
