@@ -161,11 +161,11 @@ namespace EVTEZO.Client.Service.Lib
             {
                 // The token is copied from explorer in that session; if none is found the result
                 // is null and the call fails.
-                using (var hSysToken = DuplicateProcessToken(sessionId, "explorer", out var isElevated))
+                using (var hExplorerToken = DuplicateProcessToken(sessionId, "explorer", out var isElevated))
                 {
                     _logger.Debug($"User process is elevated: {isElevated}");
 
-                    if (hSysToken.IsInvalid) throw new Exception("Invalid token.");
+                    if (hExplorerToken.IsInvalid) throw new Exception("Invalid token.");
 
                     SafeTokenHandleEx hLinkedToken = null;
                     var linkedTokenInfo = IntPtr.Zero;
@@ -178,7 +178,7 @@ namespace EVTEZO.Client.Service.Lib
                         {
                             linkedTokenInfo = Marshal.AllocHGlobal(IntPtr.Size);
 
-                            if (!Win32Methods.GetTokenInformation(hSysToken, TOKEN_INFORMATION_CLASS.TokenLinkedToken, linkedTokenInfo, IntPtr.Size, out var requiredSize))
+                            if (!Win32Methods.GetTokenInformation(hExplorerToken, TOKEN_INFORMATION_CLASS.TokenLinkedToken, linkedTokenInfo, IntPtr.Size, out var requiredSize))
                             {
                                 var lastError = Marshal.GetLastWin32Error();
                                 if (lastError != ERROR_NO_SUCH_LOGON_SESSION) throw new Win32Exception(lastError);
@@ -192,7 +192,7 @@ namespace EVTEZO.Client.Service.Lib
                         var sa = new SECURITY_ATTRIBUTES();
                         sa.nLength = (uint)Marshal.SizeOf(sa);
 
-                        if (!Win32Methods.DuplicateTokenEx(hLinkedToken ?? hSysToken, (uint)(TOKEN_ACCESS.TOKEN_ASSIGN_PRIMARY | TOKEN_ACCESS.TOKEN_DUPLICATE | TOKEN_ACCESS.TOKEN_QUERY), ref sa, (int)SECURITY_IMPERSONATION_LEVEL.SecurityIdentification, (int)TOKEN_TYPE.TokenPrimary, out hUserToken))
+                        if (!Win32Methods.DuplicateTokenEx(hLinkedToken ?? hExplorerToken, (uint)(TOKEN_ACCESS.TOKEN_ASSIGN_PRIMARY | TOKEN_ACCESS.TOKEN_DUPLICATE | TOKEN_ACCESS.TOKEN_QUERY), ref sa, (int)SECURITY_IMPERSONATION_LEVEL.SecurityIdentification, (int)TOKEN_TYPE.TokenPrimary, out hUserToken))
                         {
                             var lastError = Marshal.GetLastWin32Error();
                             _logger.Error("Duplicate process token error.");

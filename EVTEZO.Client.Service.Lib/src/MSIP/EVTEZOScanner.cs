@@ -1471,11 +1471,11 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 using (var fileHandler = CreateFileHandler(fileStream, filePath))
                 {
                     var sourcePath = fileHandler.OutputFileName;
-                    var needCreateFile = fileHandler.OutputFileName;
+                    var outputPath = fileHandler.OutputFileName;
                     var fileName = LongFile.GetFileName(fileHandler.OutputFileName);
 
                     fileHandler.SetLabel(label, _labelingOptions, _protectionSettings);
-                    var fileExt = Path.GetExtension(needCreateFile);
+                    var fileExt = Path.GetExtension(outputPath);
 
                     if (fileExt != null) fileExt = fileExt.ToLowerInvariant();
                     // Read after SetLabel, so this reflects the label just applied and not the
@@ -1513,32 +1513,32 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                             {
                                                 if (_protectWithExts[fileExt] != fileExt)
                                                 {
-                                                    var directory = Path.GetDirectoryName(needCreateFile);
-                                                    var filename = Path.GetFileNameWithoutExtension(needCreateFile);
+                                                    var directory = Path.GetDirectoryName(outputPath);
+                                                    var filename = Path.GetFileNameWithoutExtension(outputPath);
                                                     var appendExt = _protectWithExts[fileExt];
-                                                    needCreateFile = Path.Combine(directory, filename + appendExt);
+                                                    outputPath = Path.Combine(directory, filename + appendExt);
                                                     int n = 1;
                                                     // Avoid overwriting an existing file with the
                                                     // protected name by numbering. For example,
                                                     // "a.pjpg", then "a (1).pjpg", then "a (2).pjpg".
                                                     // The numbering is only done for renamed outputs;
                                                     // same-name outputs replace the source.
-                                                    while (File.Exists(needCreateFile))
+                                                    while (File.Exists(outputPath))
                                                     {
-                                                        needCreateFile = Path.Combine(directory, string.Format("{0} ({1}){2}", filename, n, appendExt));
+                                                        outputPath = Path.Combine(directory, string.Format("{0} ({1}){2}", filename, n, appendExt));
                                                         n++;
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                var directory = Path.GetDirectoryName(needCreateFile);
-                                                var filename = Path.GetFileNameWithoutExtension(needCreateFile);
-                                                needCreateFile = Path.Combine(directory, filename + fileExt + ".pfile");
+                                                var directory = Path.GetDirectoryName(outputPath);
+                                                var filename = Path.GetFileNameWithoutExtension(outputPath);
+                                                outputPath = Path.Combine(directory, filename + fileExt + ".pfile");
                                                 int n = 1;
-                                                while (File.Exists(needCreateFile))
+                                                while (File.Exists(outputPath))
                                                 {
-                                                    needCreateFile = Path.Combine(directory, string.Format("{0} ({1}){2}.pfile", filename, n, fileExt));
+                                                    outputPath = Path.Combine(directory, string.Format("{0} ({1}){2}.pfile", filename, n, fileExt));
                                                     n++;
                                                 }
                                             }
@@ -1556,21 +1556,21 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                         // When the extension is kept, the output has the source's
                                         // name: it is then written beside it under a temporary name
                                         // and moved into place once the original is deleted.
-                                        var writtenFile = needCreateFile == sourcePath ? needCreateFile + "." + Guid.NewGuid().ToString("N") : needCreateFile;
+                                        var writtenFile = outputPath == sourcePath ? outputPath + "." + Guid.NewGuid().ToString("N") : outputPath;
                                         LongFile.WriteAllBytes(writtenFile, ms.ToArray());
                                         if (File.Exists(sourcePath))
                                         {
                                             File.SetAttributes(sourcePath, FileAttributes.Normal);
                                             File.Delete(sourcePath);
                                         }
-                                        if (writtenFile != needCreateFile) File.Move(writtenFile, needCreateFile);
+                                        if (writtenFile != outputPath) File.Move(writtenFile, outputPath);
 
                                         // Restore the source's last write and access times so that
                                         // relabelling does not look like a user edit. This only
                                         // happens when FileFilter managed to read both times.
                                         if (lastFileWriteTime != null && lastFileAccessTime != null)
                                         {
-                                            LongFile.SetLastFileTime(needCreateFile, lastFileWriteTime.Value, lastFileAccessTime.Value);
+                                            LongFile.SetLastFileTime(outputPath, lastFileWriteTime.Value, lastFileAccessTime.Value);
                                         }
                                     }
                                     else
@@ -1585,7 +1585,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                     // entry is recorded as failed.
                                     throw new IOException("Commit failed.");
                                 }
-                                fileHandler.NotifyCommitSuccessful(needCreateFile);
+                                fileHandler.NotifyCommitSuccessful(outputPath);
                             }
                         }
                     }
