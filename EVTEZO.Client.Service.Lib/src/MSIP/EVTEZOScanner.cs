@@ -252,11 +252,11 @@ namespace EVTEZO.Client.Service.Lib.MSIP
         public void SetServiceEndpoint(string serverEndpointAddress)
         {
             EndpointAddress endpoint = new EndpointAddress(serverEndpointAddress);
-            BasicHttpsBinding myBinding = new BasicHttpsBinding(BasicHttpsSecurityMode.Transport);
-            myBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
+            BasicHttpsBinding binding = new BasicHttpsBinding(BasicHttpsSecurityMode.Transport);
+            binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
             // Create the endpoint with the proper bindings
             _serviceEndpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof(IPolicyUpdateServer)),
-                myBinding, endpoint);
+                binding, endpoint);
         }
         #endregion
 
@@ -357,40 +357,40 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             });
 
             // 제외 경로
-            List<string> tempPathList = new List<string>();
+            List<string> excludePathList = new List<string>();
             _configuration.ScanExcludePaths.ForEach((path) =>
             {
                 if (path.Equals("%APPDATA%", StringComparison.InvariantCultureIgnoreCase))
                 {
                     // "%APPDATA%" expands to an AppData folder for every profile in ProfileList,
                     // not just the service account's own.
-                    using (var subKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList"))
+                    using (var profileListKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList"))
                     {
-                        foreach (var k in subKey.GetSubKeyNames())
+                        foreach (var profileSid in profileListKey.GetSubKeyNames())
                         {
-                            using var subKey2 = subKey.OpenSubKey(k);
-                            var profileImagePath = subKey2.GetValue("ProfileImagePath", "").ToString();
+                            using var profileKey = profileListKey.OpenSubKey(profileSid);
+                            var profileImagePath = profileKey.GetValue("ProfileImagePath", "").ToString();
                             if (!string.IsNullOrEmpty(profileImagePath))
                             {
 
                                 var userAppDataPath = Path.Combine(Environment.ExpandEnvironmentVariables(profileImagePath), "APPDATA") + "\\";
-                                tempPathList.Add(userAppDataPath.ToUpperInvariant());
+                                excludePathList.Add(userAppDataPath.ToUpperInvariant());
                             }
                         }
                     }
                 }
                 else
                 {
-                    var tempPath = Environment.ExpandEnvironmentVariables(path);
-                    tempPath = tempPath.EndsWith("\\", StringComparison.InvariantCulture) ? tempPath : tempPath + "\\";
-                    tempPathList.Add(tempPath.ToUpperInvariant());
+                    var excludePath = Environment.ExpandEnvironmentVariables(path);
+                    excludePath = excludePath.EndsWith("\\", StringComparison.InvariantCulture) ? excludePath : excludePath + "\\";
+                    excludePathList.Add(excludePath.ToUpperInvariant());
                 }
             });
-            tempPathList.ForEach(path =>
+            excludePathList.ForEach(path =>
             {
                 // Drop any exclusion already covered by a shorter one. For example, "C:\USERS\"
                 // makes "C:\USERS\A\APPDATA\" redundant. Exact duplicates are both kept.
-                if (!tempPathList.Any(x => x.Length < path.Length && path.StartsWith(x, StringComparison.InvariantCulture)))
+                if (!excludePathList.Any(x => x.Length < path.Length && path.StartsWith(x, StringComparison.InvariantCulture)))
                 {
                     _excludePaths.Add(path);
                 }
@@ -401,10 +401,10 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
         public bool IsStopRequested()
         {
-            return EVTEZOScheduler.ScanStatus.RunningState == 3;
+            return EVTEZOScheduler.ScanStatus.RunningState == ScanRunningState.Stopping;
         }
         // 기본레이블 얻기
-        public Label GetDefaultSensitivityLable()
+        public Label GetDefaultSensitivityLabel()
         {
             return _fileEngine?.DefaultSensitivityLabel;
         }
@@ -502,7 +502,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 // NTFS
                 using (var journal = new NtfsUsnJournal(drive))
                 {
-                    var volumnSerialNumber = journal.VolumSerialNumber.ToString(CultureInfo.InvariantCulture);
+                    var volumeSerialNumber = journal.VolumeSerialNumber.ToString(CultureInfo.InvariantCulture);
                     if (!journal.IsUsnJournalActive())
                     {
                         // Creates the journal with a maximum size of 1000 * 1024 and an allocation
@@ -518,9 +518,9 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                         // An incremental read is only possible when this volume has a saved
                         // journal position that is still valid. Otherwise, or when the incremental
                         // read throws, the whole volume is enumerated instead.
-                        if (_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumnSerialNumber))
+                        if (_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumeSerialNumber))
                         {
-                            var previousUsnJournalData = _ntfsUsnJournalState.JournalState.Items[volumnSerialNumber];
+                            var previousUsnJournalData = _ntfsUsnJournalState.JournalState.Items[volumeSerialNumber];
                             if (journal.IsUsnJournalValid(previousUsnJournalData))
                             {
                                 try
@@ -573,13 +573,13 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                     // fast scan. The position is only persisted if ScannerProcess returns true.
                     USN_JOURNAL_DATA_V0 lastUsnJournalData = new USN_JOURNAL_DATA_V0();
                     journal.GetUsnJournalState(ref lastUsnJournalData);
-                    if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumnSerialNumber))
+                    if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumeSerialNumber))
                     {
-                        _ntfsUsnJournalState.JournalState.Items.Add(volumnSerialNumber, lastUsnJournalData);
+                        _ntfsUsnJournalState.JournalState.Items.Add(volumeSerialNumber, lastUsnJournalData);
                     }
                     else
                     {
-                        _ntfsUsnJournalState.JournalState.Items[volumnSerialNumber] = lastUsnJournalData;
+                        _ntfsUsnJournalState.JournalState.Items[volumeSerialNumber] = lastUsnJournalData;
                     }
                 }
             }
@@ -656,7 +656,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 // NTFS
                 using (var journal = new NtfsUsnJournal(drive))
                 {
-                    var volumnSerialNumber = journal.VolumSerialNumber.ToString(CultureInfo.InvariantCulture);
+                    var volumeSerialNumber = journal.VolumeSerialNumber.ToString(CultureInfo.InvariantCulture);
                     if (!journal.IsUsnJournalActive())
                     {
                         journal.CreateUsnJournal(1000 * _sizeUnitLength, 16 * _sizeUnitLength);
@@ -671,13 +671,13 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
                     USN_JOURNAL_DATA_V0 lastUsnJournalData = new USN_JOURNAL_DATA_V0();
                     journal.GetUsnJournalState(ref lastUsnJournalData);
-                    if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumnSerialNumber))
+                    if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumeSerialNumber))
                     {
-                        _ntfsUsnJournalState.JournalState.Items.Add(volumnSerialNumber, lastUsnJournalData);
+                        _ntfsUsnJournalState.JournalState.Items.Add(volumeSerialNumber, lastUsnJournalData);
                     }
                     else
                     {
-                        _ntfsUsnJournalState.JournalState.Items[volumnSerialNumber] = lastUsnJournalData;
+                        _ntfsUsnJournalState.JournalState.Items[volumeSerialNumber] = lastUsnJournalData;
                     }
                 }
             }
@@ -757,7 +757,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             // NTFS
             using (var journal = new NtfsUsnJournal(drvInfo))
             {
-                var volumnSerialNumber = journal.VolumSerialNumber.ToString(CultureInfo.InvariantCulture);
+                var volumeSerialNumber = journal.VolumeSerialNumber.ToString(CultureInfo.InvariantCulture);
                 if (!journal.IsUsnJournalActive())
                 {
                     journal.CreateUsnJournal(1000 * _sizeUnitLength, 16 * _sizeUnitLength);
@@ -772,13 +772,13 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
                 USN_JOURNAL_DATA_V0 lastUsnJournalData = new USN_JOURNAL_DATA_V0();
                 journal.GetUsnJournalState(ref lastUsnJournalData);
-                if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumnSerialNumber))
+                if (!_ntfsUsnJournalState.JournalState.Items.ContainsKey(volumeSerialNumber))
                 {
-                    _ntfsUsnJournalState.JournalState.Items.Add(volumnSerialNumber, lastUsnJournalData);
+                    _ntfsUsnJournalState.JournalState.Items.Add(volumeSerialNumber, lastUsnJournalData);
                 }
                 else
                 {
-                    _ntfsUsnJournalState.JournalState.Items[volumnSerialNumber] = lastUsnJournalData;
+                    _ntfsUsnJournalState.JournalState.Items[volumeSerialNumber] = lastUsnJournalData;
                 }
             }
 
@@ -820,25 +820,25 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             if (scanResult.ScanInfo.FileCount == 0)
             {
                 //파일없는 검사 기록 전부 제거
-                List<string> keylist = new List<string>();
+                List<string> reportNames = new List<string>();
                 foreach (var x in reportDirectory.EnumerateFiles("*.*", SearchOption.TopDirectoryOnly))
                 {
                     if (DateTime.TryParseExact(x.Name, "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var targetDate))
                     {
-                        keylist.Add(x.Name);
+                        reportNames.Add(x.Name);
                     }
                 }
-                if (keylist.Count > 0)
+                if (reportNames.Count > 0)
                 {
-                    keylist.Sort();
-                    keylist.Reverse();
-                    foreach (var key in keylist)
+                    reportNames.Sort();
+                    reportNames.Reverse();
+                    foreach (var key in reportNames)
                     {
                         string emptyFilePath = Path.Combine(reportPath, key);
                         try
                         {
-                            var _try = BaseDataContract.Deserialize<ScanResult>(File.ReadAllBytes(emptyFilePath));
-                            if (_try.ScanInfo.FileCount == 0)
+                            var report = BaseDataContract.Deserialize<ScanResult>(File.ReadAllBytes(emptyFilePath));
+                            if (report.ScanInfo.FileCount == 0)
                             {
                                 File.SetAttributes(emptyFilePath, FileAttributes.Normal);
                                 File.Delete(emptyFilePath);
@@ -982,22 +982,22 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
             var attributes = LongFile.GetAttributes(fullName);
 
-            long size_ = 0;
-            DateTime[] datetimes_ = null;
+            long size = 0;
+            DateTime[] fileTimes = null;
             try
             {
-                size_ = LongFile.GetFileSize(fullName);
-                datetimes_ = LongFile.GetLastFileTime(fullName);
+                size = LongFile.GetFileSize(fullName);
+                fileTimes = LongFile.GetLastFileTime(fullName);
 
-                usnEntry.LastFileAccessTime = datetimes_[0];
-                usnEntry.LastFileWriteTime = datetimes_[1];
+                usnEntry.LastFileAccessTime = fileTimes[0];
+                usnEntry.LastFileWriteTime = fileTimes[1];
             }
             catch (Exception)
             {
             }
             // A size of 0 also results when reading size or times threw, because the catch above
-            // leaves size_ at 0. Unreadable files are therefore skipped as empty.
-            if (size_ == 0)
+            // leaves size at 0. Unreadable files are therefore skipped as empty.
+            if (size == 0)
             {
                 _logger.Debug(usnEntry.Name + ",skip(파일크기_ZERO)");
                 return false;
@@ -1042,7 +1042,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             }
 
             usnEntry.FullName = fullName;
-            usnEntry.FileSize = size_;
+            usnEntry.FileSize = size;
             usnEntry.FilePath = path;
             foreach (var d in _drm ?? Enumerable.Empty<IDRM>())
             {
@@ -1125,7 +1125,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
         private bool CheckLabelOrProtected(string filePath, UsnEntry usnEntry)
         {
             FileStream fileStream = null;
-            SafeFileHandle handler = null;
+            SafeFileHandle fileHandle = null;
             try
             {
                 // Paths of 260 characters or more go through CreateFile with the long-path form,
@@ -1139,9 +1139,9 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 }
                 else
                 {
-                    handler = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.ReadWrite, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
-                    if (handler.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
-                    fileStream = new FileStream(handler, FileAccess.Read);
+                    fileHandle = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.ReadWrite, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
+                    if (fileHandle.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                    fileStream = new FileStream(fileHandle, FileAccess.Read);
                 }
                 using (var fileHandler = CreateFileHandler(fileStream, filePath))
                 {
@@ -1162,7 +1162,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
             }
             finally
             {
-                handler?.Dispose();
+                fileHandle?.Dispose();
                 fileStream?.Dispose();
             }
 
@@ -1259,7 +1259,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                             {
                                 try
                                 {
-                                    bool skip = false;
+                                    bool decrypted = false;
                                     // Decrypt repeatedly until no DRM module still recognises the
                                     // file. This handles files wrapped by more than one DRM. The
                                     // loop only ends when every IsDrmFile call returns false; a
@@ -1267,14 +1267,14 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                     // indefinitely.
                                     do
                                     {
-                                        skip = false;
+                                        decrypted = false;
                                         foreach (var d in _drm)
                                         {
                                             if (!d.IsDrmFile(entry.FullName)) continue;
-                                            skip = true;
+                                            decrypted = true;
                                             d.Decrypt(entry.FullName);
                                         }
-                                    } while (skip);
+                                    } while (decrypted);
                                     scanResultRecord.DRMAfter = false;
                                     scanResult.ScanInfo.ResultCountDRM++;
                                 }
@@ -1449,10 +1449,10 @@ namespace EVTEZO.Client.Service.Lib.MSIP
 
         #region SetLabel - 레이블 등록 및 암호화
 
-        private void SetLabel(string filePath, DateTime? lastFileWriteTime, DateTime? lastFileAccessTime, Label label, ScanResultRecord scanResult)
+        private void SetLabel(string filePath, DateTime? lastFileWriteTime, DateTime? lastFileAccessTime, Label label, ScanResultRecord scanResultRecord)
         {
             FileStream fileStream = null;
-            SafeFileHandle handler = null;
+            SafeFileHandle fileHandle = null;
             try
             {
                 if (filePath.Length < 260)
@@ -1464,18 +1464,18 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                 }
                 else
                 {
-                    handler = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.None, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
-                    if (handler.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
-                    fileStream = new FileStream(handler, FileAccess.Read);
+                    fileHandle = FileAPI.CreateFile(LongFile.GetWin32LongPath(filePath), _fileGenericRead, (uint)FileShare.None, IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
+                    if (fileHandle.IsInvalid) Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                    fileStream = new FileStream(fileHandle, FileAccess.Read);
                 }
                 using (var fileHandler = CreateFileHandler(fileStream, filePath))
                 {
-                    var tempPath = fileHandler.OutputFileName;
-                    var needCreateFile = fileHandler.OutputFileName;
+                    var sourcePath = fileHandler.OutputFileName;
+                    var outputPath = fileHandler.OutputFileName;
                     var fileName = LongFile.GetFileName(fileHandler.OutputFileName);
 
                     fileHandler.SetLabel(label, _labelingOptions, _protectionSettings);
-                    var fileExt = Path.GetExtension(needCreateFile);
+                    var fileExt = Path.GetExtension(outputPath);
 
                     if (fileExt != null) fileExt = fileExt.ToLowerInvariant();
                     // Read after SetLabel, so this reflects the label just applied and not the
@@ -1490,10 +1490,10 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                         // Result 1 below.
                         if (!noprotect || (noprotect && _labelOnlyExts.Any(x => x.Equals(fileExt))))
                         {
-                            var _retryHandler = new RetryHandler();
+                            var retryHandler = new RetryHandler();
                             using (var ms = new MemoryStream())
                             {
-                                if (_retryHandler.Invoke(() => fileHandler.CommitAsync(ms).GetAwaiter().GetResult()))
+                                if (retryHandler.Invoke(() => fileHandler.CommitAsync(ms).GetAwaiter().GetResult()))
                                 {
                                     // An empty commit result is treated as fatal. The
                                     // ZeroByteException escapes ScannerProcess's per-file catch
@@ -1513,32 +1513,32 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                             {
                                                 if (_protectWithExts[fileExt] != fileExt)
                                                 {
-                                                    var directory = Path.GetDirectoryName(needCreateFile);
-                                                    var filename = Path.GetFileNameWithoutExtension(needCreateFile);
+                                                    var directory = Path.GetDirectoryName(outputPath);
+                                                    var filename = Path.GetFileNameWithoutExtension(outputPath);
                                                     var appendExt = _protectWithExts[fileExt];
-                                                    needCreateFile = Path.Combine(directory, filename + appendExt);
+                                                    outputPath = Path.Combine(directory, filename + appendExt);
                                                     int n = 1;
                                                     // Avoid overwriting an existing file with the
                                                     // protected name by numbering. For example,
                                                     // "a.pjpg", then "a (1).pjpg", then "a (2).pjpg".
                                                     // The numbering is only done for renamed outputs;
                                                     // same-name outputs replace the source.
-                                                    while (File.Exists(needCreateFile))
+                                                    while (File.Exists(outputPath))
                                                     {
-                                                        needCreateFile = Path.Combine(directory, string.Format("{0} ({1}){2}", filename, n, appendExt));
+                                                        outputPath = Path.Combine(directory, string.Format("{0} ({1}){2}", filename, n, appendExt));
                                                         n++;
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                var directory = Path.GetDirectoryName(needCreateFile);
-                                                var filename = Path.GetFileNameWithoutExtension(needCreateFile);
-                                                needCreateFile = Path.Combine(directory, filename + fileExt + ".pfile");
+                                                var directory = Path.GetDirectoryName(outputPath);
+                                                var filename = Path.GetFileNameWithoutExtension(outputPath);
+                                                outputPath = Path.Combine(directory, filename + fileExt + ".pfile");
                                                 int n = 1;
-                                                while (File.Exists(needCreateFile))
+                                                while (File.Exists(outputPath))
                                                 {
-                                                    needCreateFile = Path.Combine(directory, string.Format("{0} ({1}){2}.pfile", filename, n, fileExt));
+                                                    outputPath = Path.Combine(directory, string.Format("{0} ({1}){2}.pfile", filename, n, fileExt));
                                                     n++;
                                                 }
                                             }
@@ -1548,7 +1548,7 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                         // the write and delete below, because the source was
                                         // opened with FileShare.None. Disposing again in the
                                         // finally block is harmless.
-                                        handler?.Dispose();
+                                        fileHandle?.Dispose();
                                         fileStream?.Dispose();
 
                                         // The new bytes are written before the original is
@@ -1556,26 +1556,26 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                         // When the extension is kept, the output has the source's
                                         // name: it is then written beside it under a temporary name
                                         // and moved into place once the original is deleted.
-                                        var writtenFile = needCreateFile == tempPath ? needCreateFile + "." + Guid.NewGuid().ToString("N") : needCreateFile;
+                                        var writtenFile = outputPath == sourcePath ? outputPath + "." + Guid.NewGuid().ToString("N") : outputPath;
                                         LongFile.WriteAllBytes(writtenFile, ms.ToArray());
-                                        if (File.Exists(tempPath))
+                                        if (File.Exists(sourcePath))
                                         {
-                                            File.SetAttributes(tempPath, FileAttributes.Normal);
-                                            File.Delete(tempPath);
+                                            File.SetAttributes(sourcePath, FileAttributes.Normal);
+                                            File.Delete(sourcePath);
                                         }
-                                        if (writtenFile != needCreateFile) File.Move(writtenFile, needCreateFile);
+                                        if (writtenFile != outputPath) File.Move(writtenFile, outputPath);
 
                                         // Restore the source's last write and access times so that
                                         // relabelling does not look like a user edit. This only
                                         // happens when FileFilter managed to read both times.
                                         if (lastFileWriteTime != null && lastFileAccessTime != null)
                                         {
-                                            LongFile.SetLastFileTime(needCreateFile, lastFileWriteTime.Value, lastFileAccessTime.Value);
+                                            LongFile.SetLastFileTime(outputPath, lastFileWriteTime.Value, lastFileAccessTime.Value);
                                         }
                                     }
                                     else
                                     {
-                                        throw new ZeroByteException(tempPath, "MIP 오류로 0kb 파일이 발생하여 검사를 중단합니다.");
+                                        throw new ZeroByteException(sourcePath, "MIP 오류로 0kb 파일이 발생하여 검사를 중단합니다.");
                                     }
 
                                 }
@@ -1585,20 +1585,20 @@ namespace EVTEZO.Client.Service.Lib.MSIP
                                     // entry is recorded as failed.
                                     throw new IOException("Commit failed.");
                                 }
-                                fileHandler.NotifyCommitSuccessful(needCreateFile);
+                                fileHandler.NotifyCommitSuccessful(outputPath);
                             }
                         }
                     }
 
 
-                    scanResult.LabelAfter = label?.Name;
-                    scanResult.ProtectAfter = fileHandler.Label.IsProtectionAppliedFromLabel;
-                    scanResult.Result = 1;
+                    scanResultRecord.LabelAfter = label?.Name;
+                    scanResultRecord.ProtectAfter = fileHandler.Label.IsProtectionAppliedFromLabel;
+                    scanResultRecord.Result = 1;
                 }
             }
             finally
             {
-                handler?.Dispose();
+                fileHandle?.Dispose();
                 fileStream?.Dispose();
             }
         }
@@ -1629,8 +1629,8 @@ namespace EVTEZO.Client.Service.Lib.MSIP
         /// </summary>
         private IFileHandler CreateFileHandler(FileStream stream, string filePath, bool isAuditDiscoveryEnabled = false)
         {
-            var _retryHandler = new RetryHandler();
-            return _retryHandler.Invoke(() => _fileEngine.CreateFileHandlerAsync(stream, filePath, isAuditDiscoveryEnabled, null, isAuditDiscoveryEnabled).GetAwaiter().GetResult());
+            var retryHandler = new RetryHandler();
+            return retryHandler.Invoke(() => _fileEngine.CreateFileHandlerAsync(stream, filePath, isAuditDiscoveryEnabled, null, isAuditDiscoveryEnabled).GetAwaiter().GetResult());
         }
         #endregion
 
