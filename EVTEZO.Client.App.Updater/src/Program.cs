@@ -118,10 +118,10 @@ namespace EVTEZO.Client.App.Updater
 
             if (args.Length > 1)
             {
-                using (var aes256 = EncryptorFactory.CreateAes256((System.Security.SecureString)null, (byte[])null))
+                using (var aes256 = EncryptorFactory.CreateAes256(null, null))
                 {
                     var bytes = File.ReadAllBytes(args[1]);
-                    updateFileInfo = (UpdateFileInfo) UpdateInterface.DataContracts.BaseDataContract.Deserialize<UpdateFileInfo>(aes256.Decrypt(bytes));
+                    updateFileInfo = UpdateInterface.DataContracts.BaseDataContract.Deserialize<UpdateFileInfo>(aes256.Decrypt(bytes));
                 }
             }
             else
