@@ -532,9 +532,9 @@ namespace EVTEZO.Client.App.Updater
                 _logger.Info("CLSID: " + guid);
 
 
-                using (var dbKey = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + guid + @"\InprocServer32", true))
+                using (var inprocServerKey = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + guid + @"\InprocServer32", true))
                 {
-                    var subkeys = dbKey.GetSubKeyNames();
+                    var subkeys = inprocServerKey.GetSubKeyNames();
                     _logger.Info($"SubKeyCount: {subkeys.Length}");
                     foreach (var subkey in subkeys)
                     {
@@ -542,7 +542,7 @@ namespace EVTEZO.Client.App.Updater
                         if (subkey != fileVersion)
                         {
                             _logger.Info("Delete!");
-                            dbKey.DeleteSubKeyTree(subkey, false);
+                            inprocServerKey.DeleteSubKeyTree(subkey, false);
                         }
                     }
                 }
@@ -724,13 +724,13 @@ namespace EVTEZO.Client.App.Updater
         private static int GetActiveUserSessionId()
         {
             int activeSessionId = -1;
-            IntPtr pp = IntPtr.Zero;
+            IntPtr pSessionInfo = IntPtr.Zero;
             int count = 0;
 
-            if (NativeMethods.WTSEnumerateSessions(IntPtr.Zero, 0, 1, ref pp, ref count))
+            if (NativeMethods.WTSEnumerateSessions(IntPtr.Zero, 0, 1, ref pSessionInfo, ref count))
             {
                 int size = Marshal.SizeOf(typeof(WTS_SESSION_INFO));
-                long current = (long)pp;
+                long current = (long)pSessionInfo;
 
                 for (int i = 0; i < count; i++)
                 {
@@ -745,7 +745,7 @@ namespace EVTEZO.Client.App.Updater
                     }
                 }
 
-                NativeMethods.WTSFreeMemory(pp);
+                NativeMethods.WTSFreeMemory(pSessionInfo);
             }
 
             _logger.Info($"Current active session id : {activeSessionId}");
@@ -758,8 +758,8 @@ namespace EVTEZO.Client.App.Updater
             SafeTokenHandle hUserToken = null;
             isElevated = false;
 
-            var allProccess = Process.GetProcessesByName(processName);
-            foreach (var process in allProccess)
+            var processes = Process.GetProcessesByName(processName);
+            foreach (var process in processes)
             {
                 if (process.SessionId == sessionId)
                 {
