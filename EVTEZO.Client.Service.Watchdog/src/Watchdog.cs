@@ -70,7 +70,7 @@ namespace EVTEZO.Client.Service.Watchdog
                                     if (pt.ThreadState == System.Diagnostics.ThreadState.Wait && pt.WaitReason == ThreadWaitReason.Suspended)
                                     {
                                         _logger.Info($"Suspended Process: {_configuration.WatchdogTargetProcessName}, PID: {proc.Id}, TID: {pt.Id}");
-                                        using (SafeThreadHandle hd = NativeMethods.OpenThread((int)Win32Methods.SUSPEND_RESUME, false, (uint)pt.Id))
+                                        using (SafeThreadHandle hd = NativeMethods.OpenThread(Win32Methods.SUSPEND_RESUME, false, (uint)pt.Id))
                                         {
                                             if (hd.IsInvalid)
                                             {
@@ -150,7 +150,7 @@ namespace EVTEZO.Client.Service.Watchdog
 
             foreach (ProcessThread pt in process.Threads)
             {
-                IntPtr pOpenThread = Win32Methods.OpenThread((int)Win32Methods.SUSPEND_RESUME, false, (uint)pt.Id);
+                IntPtr pOpenThread = Win32Methods.OpenThread(Win32Methods.SUSPEND_RESUME, false, (uint)pt.Id);
 
                 if (pOpenThread == IntPtr.Zero)
                 {
@@ -173,7 +173,7 @@ namespace EVTEZO.Client.Service.Watchdog
 
             foreach (ProcessThread pt in process.Threads)
             {
-                IntPtr pOpenThread = Win32Methods.OpenThread((int)Win32Methods.SUSPEND_RESUME, false, (uint)pt.Id);
+                IntPtr pOpenThread = Win32Methods.OpenThread(Win32Methods.SUSPEND_RESUME, false, (uint)pt.Id);
 
                 if (pOpenThread == IntPtr.Zero)
                 {
