@@ -70,9 +70,9 @@ namespace EVTEZO.Client.Service.Watchdog
                                     if (pt.ThreadState == System.Diagnostics.ThreadState.Wait && pt.WaitReason == ThreadWaitReason.Suspended)
                                     {
                                         _logger.Info($"Suspended Process: {_configuration.WatchdogTargetProcessName}, PID: {proc.Id}, TID: {pt.Id}");
-                                        using (SafeThreadHandle hd = NativeMethods.OpenThread(Win32Methods.SUSPEND_RESUME, false, (uint)pt.Id))
+                                        using (SafeThreadHandle threadHandle = NativeMethods.OpenThread(Win32Methods.SUSPEND_RESUME, false, (uint)pt.Id))
                                         {
-                                            if (hd.IsInvalid)
+                                            if (threadHandle.IsInvalid)
                                             {
                                                 _logger.Info($"Suspended Process: {_configuration.WatchdogTargetProcessName}, PID: {proc.Id}, TID: {pt.Id}, Invalid handle.");
                                                 // Skips this thread only. The other threads are
@@ -87,7 +87,7 @@ namespace EVTEZO.Client.Service.Watchdog
                                             // takes three calls.
                                             do
                                             {
-                                                result = NativeMethods.ResumeThread(hd);
+                                                result = NativeMethods.ResumeThread(threadHandle);
                                             } while (result > 0);
                                             _logger.Info($"Suspended Process: {_configuration.WatchdogTargetProcessName}, PID: {proc.Id}, TID: {pt.Id}, Resumed.");
                                         }

@@ -74,15 +74,15 @@ namespace EVTEZO.Client.Service.Watchdog
             }
             else
             {
-                using (IServiceManager serviceManager2 = ServiceManagerFactory.CreateInstance(ServiceName, _logger))
+                using (IServiceManager ownServiceManager = ServiceManagerFactory.CreateInstance(ServiceName, _logger))
                 {
                     if (checkval == 0)
                     {
-                        serviceManager2.RemoveAdminAccessRights();
+                        ownServiceManager.RemoveAdminAccessRights();
                     }
                     else
                     {
-                        serviceManager2.SetDefaultAccessRights();
+                        ownServiceManager.SetDefaultAccessRights();
                     }
                 }
             }
