@@ -53,8 +53,7 @@ namespace EVTEZO.Client.Service.Ex
 			{
 				// Result and Message keep their initializer defaults only if ReadObject runs those
 				// initializers.
-				var res = new DataContractJsonSerializer(typeof(DRMResult)).ReadObject(msSerialize);
-				return (DRMResult)res;
+				return (DRMResult)new DataContractJsonSerializer(typeof(DRMResult)).ReadObject(msSerialize);
 			}
 		}
 	}
