@@ -10,11 +10,7 @@ namespace EVTEZO.Client.App.UI
     {
         String MAIN_FORM_TEXT { get; }
         String MAIN_FORM_TITLE { get; }
-        /// <summary>
-        /// The name reads FROM rather than FORM; implementers must use this exact spelling to
-        /// satisfy the interface.
-        /// </summary>
-        String MAIN_FROM_VERSION { get; }
+        String MAIN_FORM_VERSION { get; }
         String MAIN_MENU_SCAN { get; }
         String MAIN_MENU_REPORT { get; }
         String MAIN_MENU_APPROVAL { get; }

@@ -33,7 +33,7 @@ namespace EVTEZO.Client.App.UI
 		//MAIN
 		public string MAIN_FORM_TEXT { get; } = "Azure Information Protection Plus";
 		public string MAIN_FORM_TITLE { get; } = "Azure Information Protection Plus - PC Scanner";
-		public string MAIN_FROM_VERSION { get; } = "Version";
+		public string MAIN_FORM_VERSION { get; } = "Version";
 		public string MAIN_MENU_SCAN { get; } = "Scan Files";
 		public string MAIN_MENU_REPORT { get; } = "Report";
 		public string MAIN_MENU_APPROVAL { get; } = "Send to external";

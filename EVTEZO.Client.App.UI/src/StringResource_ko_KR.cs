@@ -31,7 +31,7 @@ namespace EVTEZO.Client.App.UI
 		//MAIN
 		public string MAIN_FORM_TEXT { get; } = "Azure Information Protection Plus";
 		public string MAIN_FORM_TITLE { get; } = "Azure Information Protection Plus - PC Scanner";
-		public string MAIN_FROM_VERSION { get; } = "버전";
+		public string MAIN_FORM_VERSION { get; } = "버전";
 		public string MAIN_MENU_SCAN { get; } = "파일 검사";
 		public string MAIN_MENU_REPORT { get; } = "보고서";
 		public string MAIN_MENU_APPROVAL { get; } = "반출신청";

@@ -129,7 +129,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
         #region IContentPage implementation
 
         /// <summary>
-        /// Methot to hide page
+        /// Method to hide page
         /// </summary>
         public void HidePage()
         {
@@ -157,7 +157,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
         }
 
         /// <summary>
-        /// metho dto show page
+        /// Method to show page
         /// </summary>
         /// <param name="data"></param>
         public void ShowPage(string data = "")

@@ -97,16 +97,16 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
         }
 
         /// <summary>
-        /// The isCrossTread flag selects marshalled property setters when called from the pipe
+        /// The isCrossThread flag selects marshalled property setters when called from the pipe
         /// server's event threads. Both branches apply the same reset: fast scan selected, custom
         /// path cleared, page disabled while the loading panel is shown, then re-enabled after the
         /// report and scanner state are refreshed.
         /// </summary>
-        public void ResetPage(bool isCrossTread = false)
+        public void ResetPage(bool isCrossThread = false)
         {
             ThreadTimer.Stop();
 
-            if (isCrossTread)
+            if (isCrossThread)
             {
                 SetControlPropertyThreadSafe(lblCustomScanDesc, "Visible", true);
                 SetControlPropertyThreadSafe(lblCustomScanPath, "Visible", false);
@@ -137,12 +137,12 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
 
             // The loading panel is shown first, and CheckScannerState then replaces it with the
             // start panel or the progress panel.
-            SetPanelVisibility(0, isCrossTread);
+            SetPanelVisibility(0, isCrossThread);
 
-            BindLastScanInfo(isCrossTread);
-            CheckScannerState(isCrossTread);
+            BindLastScanInfo(isCrossThread);
+            CheckScannerState(isCrossThread);
 
-            if (isCrossTread)
+            if (isCrossThread)
             {
                 SetControlPropertyThreadSafe(this, "Enabled", true);
             }
