@@ -40,13 +40,13 @@ namespace EVTEZO.Client.App.UI
 
 		public void Navigate( Uri uri ) 
 		{
-			int height = Screen.PrimaryScreen.Bounds.Height;
-			int size = this.webBrowser1.Size.Height;
+			int screenHeight = Screen.PrimaryScreen.Bounds.Height;
+			int browserHeight = this.webBrowser1.Size.Height;
 			// Puts the top edge so the browser area sits in the middle of the primary screen with
 			// 100 pixels kept free, and clamps to zero when the screen is too short. Example: a
 			// 1080-pixel screen and a 150-pixel browser give a top of (1080 - 150 - 100) / 2 =
 			// 415.
-			this.Top = ( ( ( height - size - 100 ) > 0 ) ? ( height - size - 100 ) / 2 : 0 );
+			this.Top = ( ( ( screenHeight - browserHeight - 100 ) > 0 ) ? ( screenHeight - browserHeight - 100 ) / 2 : 0 );
 			CenterToScreen();
 
 			this.webBrowser1.Navigate( uri );
@@ -54,9 +54,9 @@ namespace EVTEZO.Client.App.UI
 
 		internal void Navigate( Uri uri, string accessToken, string filePath ) 
 		{
-			int height = Screen.PrimaryScreen.Bounds.Height;
-			int size = this.webBrowser1.Size.Height;
-            this.Top = ((height - size - 100) > 0) ? (height - size - 100) / 2 : 0;
+			int screenHeight = Screen.PrimaryScreen.Bounds.Height;
+			int browserHeight = this.webBrowser1.Size.Height;
+            this.Top = ((screenHeight - browserHeight - 100) > 0) ? (screenHeight - browserHeight - 100) / 2 : 0;
 			CenterToScreen();
 
 			NameValueCollection myNameValueCollection = HttpUtility.ParseQueryString( string.Empty );

@@ -369,8 +369,8 @@ namespace EVTEZO.Client.App.UI
         {
             // Minimizes the first process with the same assembly name that has a main window. That
             // process may be another running instance rather than this one.
-            var curProc = Process.GetProcessesByName(Assembly.GetExecutingAssembly().GetName().Name);
-            foreach (var process in curProc)
+            var processes = Process.GetProcessesByName(Assembly.GetExecutingAssembly().GetName().Name);
+            foreach (var process in processes)
             {
                 if (process.MainWindowHandle == IntPtr.Zero) continue;
 

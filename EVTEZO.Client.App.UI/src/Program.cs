@@ -72,18 +72,18 @@ namespace EVTEZO.Client.App.UI
 							// argument are given; args[0] is the program path.
 							if ( args.Length > 2 )
 							{
-								UInt32 nData = 0;
+								UInt32 menuCode = 0;
 
 								if ( args[ 1 ].Equals( "/menu:approval" ) )
 								{
-									nData = 1;
+									menuCode = 1;
 								}
 								else if ( args[ 1 ].Equals( "/menu:scan" ) )
 								{
-									nData = 2;
+									menuCode = 2;
 								}
 
-								if ( nData != 0 )
+								if ( menuCode != 0 )
 								{
 									byte[] data = Encoding.Default.GetBytes( args[ 2 ] );
 									COPYDATASTRUCT cds = new COPYDATASTRUCT
@@ -94,7 +94,7 @@ namespace EVTEZO.Client.App.UI
 									};
 									// The menu code is sent in wParam: 1 for approval, 2 for scan;
 									// an unknown switch sends nothing.
-									NativeMethods.SendMessage( process.MainWindowHandle, NativeMethods.WM_COPYDATA, nData, ref cds );
+									NativeMethods.SendMessage( process.MainWindowHandle, NativeMethods.WM_COPYDATA, menuCode, ref cds );
 								}
 							}
 							else

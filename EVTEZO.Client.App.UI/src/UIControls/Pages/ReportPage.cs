@@ -233,12 +233,12 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             {
                 using (var reader = new StreamReader(filepath))
                 {
-                    var model = JsonConvert.DeserializeObject<ScanResult>(reader.ReadToEnd());
-                    var results = model.ScanInfo;
-                    var records = model.Records;
+                    var scanResult = JsonConvert.DeserializeObject<ScanResult>(reader.ReadToEnd());
+                    var scanInfo = scanResult.ScanInfo;
+                    var records = scanResult.Records;
 
                     // A scan type not listed here leaves the label showing its previous text.
-                    switch (results.ScanType.ToUpperInvariant())
+                    switch (scanInfo.ScanType.ToUpperInvariant())
                     {
                         case "FASTSCAN":
                             lblScanTypeContent.Text = Program.String.SCAN_FASTSCAN;
@@ -251,15 +251,15 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
                             break;
                     }
 
-                    lblDefaultLabelContent.Text = string.IsNullOrEmpty(results.DefaultLabelName)
+                    lblDefaultLabelContent.Text = string.IsNullOrEmpty(scanInfo.DefaultLabelName)
                         ? Program.String.REPORT_EMPTYLABEL
-                        : results.DefaultLabelName;
-                    lblFileCountContent.Text = results.FileCount.ToString(CultureInfo.CurrentCulture);
-                    lblFileCountDRMContent.Text = results.FileCountDRM.ToString(CultureInfo.CurrentCulture);
-                    lblResultCountDRMContent.Text = results.ResultCountDRM.ToString(CultureInfo.CurrentCulture);
-                    lblResultOkContent.Text = results.ResultCountSuccess.ToString(CultureInfo.CurrentCulture);
-                    lblResultSkipContent.Text = results.ResultCountSkip.ToString(CultureInfo.CurrentCulture);
-                    lblResultFailContent.Text = results.ResultCountFail.ToString(CultureInfo.CurrentCulture);
+                        : scanInfo.DefaultLabelName;
+                    lblFileCountContent.Text = scanInfo.FileCount.ToString(CultureInfo.CurrentCulture);
+                    lblFileCountDRMContent.Text = scanInfo.FileCountDRM.ToString(CultureInfo.CurrentCulture);
+                    lblResultCountDRMContent.Text = scanInfo.ResultCountDRM.ToString(CultureInfo.CurrentCulture);
+                    lblResultOkContent.Text = scanInfo.ResultCountSuccess.ToString(CultureInfo.CurrentCulture);
+                    lblResultSkipContent.Text = scanInfo.ResultCountSkip.ToString(CultureInfo.CurrentCulture);
+                    lblResultFailContent.Text = scanInfo.ResultCountFail.ToString(CultureInfo.CurrentCulture);
 
                     var dataList = new List<ScanRecordsGridData>();
                     // The yes and no columns and the result column hold localized display strings.
@@ -334,37 +334,37 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
         /// Builds one column per property, in the order the properties are returned. The row loop
         /// fills cells by index, so that order has to stay the same as the column order.
         /// </summary>
-        private static DataTable LinqQueryToDataTable(IEnumerable<Object> v, Type itemType)
+        private static DataTable LinqQueryToDataTable(IEnumerable<Object> items, Type itemType)
         {
             // Create a new DataTable with the right table schema
             var properties = itemType.GetProperties();
 
             // Create the columns in the DataTable - datatype, name, nullable
             var dataTable = new DataTable();
-            foreach (var p in properties)
+            foreach (var property in properties)
             {
-                var propertyType = p.PropertyType;
+                var propertyType = property.PropertyType;
                 if (propertyType.IsGenericType
                  && propertyType.GetGenericTypeDefinition() == typeof(Nullable<>))
                 {
                     // DataTable columns cannot have a Nullable<T> type, so the underlying type is
                     // used. Null values are stored as DBNull.
-                    dataTable.Columns.Add(p.Name, Nullable.GetUnderlyingType(propertyType));
+                    dataTable.Columns.Add(property.Name, Nullable.GetUnderlyingType(propertyType));
                 }
                 else
                 {
-                    dataTable.Columns.Add(p.Name, p.PropertyType);
+                    dataTable.Columns.Add(property.Name, property.PropertyType);
                 }
             }
 
             // Populate the dataTable with variables in the variable names for corresponding columns
-            foreach (var o in v)
+            foreach (var item in items)
             {
                 var row = dataTable.NewRow();
                 for (var i = 0; i < dataTable.Columns.Count; i++)
                 {
                     // Change for null
-                    row[i] = properties[i].GetValue(o, null) ?? DBNull.Value;
+                    row[i] = properties[i].GetValue(item, null) ?? DBNull.Value;
                 }
                 dataTable.Rows.Add(row);
             }

@@ -200,8 +200,8 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
 
         private void BindLastScanInfo(bool isCrossThread = false)
         {
-            var scanInfoDescriptors = false;
-            var descriptors = new List<string>();
+            var lastScanShown = false;
+            var reportNames = new List<string>();
 
             if (Directory.Exists(_reportsPath))
             {
@@ -214,24 +214,24 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
                     if (DateTime.TryParseExact(fileInfo.Name, "yyyyMMddHHmmss", CultureInfo.InvariantCulture,
                         DateTimeStyles.None, out var scanDate))
                     {
-                        descriptors.Add(fileInfo.Name);
+                        reportNames.Add(fileInfo.Name);
                     }
                 }
             }
 
-            if (descriptors.Count > 0)
+            if (reportNames.Count > 0)
             {
                 // The fixed-width timestamp names sort ordinally in time order, so the last
                 // element after sorting is the newest report.
-                descriptors.Sort();
+                reportNames.Sort();
 
-                var scanInfoPath = Path.Combine(_reportsPath, descriptors[descriptors.Count - 1]);
+                var scanInfoPath = Path.Combine(_reportsPath, reportNames[reportNames.Count - 1]);
 
                 if (File.Exists(scanInfoPath))
                 {
                     // The key is the report's file name, which the view-report button passes to
                     // the main form.
-                    _lastScanInfoKey = descriptors[descriptors.Count - 1];
+                    _lastScanInfoKey = reportNames[reportNames.Count - 1];
 
                     using (var streamReader = new StreamReader(scanInfoPath))
                     {
@@ -243,18 +243,18 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
 
                         // The scan type is matched case-insensitively to the enum and localized.
                         // An unrecognized value is shown as the raw string from the report.
-                        if (Enum.TryParse(scanType, true, out ScanType st))
+                        if (Enum.TryParse(scanType, true, out ScanType parsedScanType))
                         {
-                            scanType = ScanTypeToString(st);
+                            scanType = ScanTypeToString(parsedScanType);
                         }
 
-                        var text1 = Program.String.REPORT_SCANDATE + ": " + scanDate + "\r\n" +
+                        var scanInfoText = Program.String.REPORT_SCANDATE + ": " + scanDate + "\r\n" +
                                     Program.String.REPORT_SCANTYPE + ": " + scanType + "\r\n" +
                                     string.Format("{0}: {1}\r\n", Program.String.REPORT_FILECOUNT,
                                         scanInfo.FileCount) +
                                     string.Format("{0}: {1}", Program.String.REPORT_FILECOUNT_DRM,
                                         scanInfo.FileCountDRM);
-                        var text2 = string.Format("{0}: {1}\r\n", Program.String.REPORT_RESULT_DRM,
+                        var scanResultText = string.Format("{0}: {1}\r\n", Program.String.REPORT_RESULT_DRM,
                                         scanInfo.ResultCountDRM) +
                                     string.Format("{0}: {1}\r\n", Program.String.REPORT_RESULT_OK,
                                         scanInfo.ResultCountSuccess) +
@@ -265,18 +265,18 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
 
                         if (isCrossThread)
                         {
-                            SetControlPropertyThreadSafe(lblLastScanInfo, "Text", text1);
-                            SetControlPropertyThreadSafe(lblLastScanResult, "Text", text2);
+                            SetControlPropertyThreadSafe(lblLastScanInfo, "Text", scanInfoText);
+                            SetControlPropertyThreadSafe(lblLastScanResult, "Text", scanResultText);
                             SetControlPropertyThreadSafe(btnViewReport, "Enabled", true);
                         }
                         else
                         {
-                            lblLastScanInfo.Text = text1;
-                            lblLastScanResult.Text = text2;
+                            lblLastScanInfo.Text = scanInfoText;
+                            lblLastScanResult.Text = scanResultText;
                             btnViewReport.Enabled = true;
                         }
 
-                        scanInfoDescriptors = true;
+                        lastScanShown = true;
                     }
                 }
             }
@@ -284,7 +284,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             // With no report directory, no timestamped file, or a report that vanished between
             // listing and opening, the empty-list text is shown and the view-report button is
             // disabled.
-            if (!scanInfoDescriptors)
+            if (!lastScanShown)
             {
                 if (isCrossThread)
                 {
