@@ -332,7 +332,7 @@ namespace EVTEZO.Client.App.UI
             if (e.Button != MouseButtons.Left) return;
 
             NativeMethods.ReleaseCapture();
-            NativeMethods.SendMessage(Handle, 0xA1, 0x2, 0);
+            NativeMethods.SendMessage(Handle, 0xA1, (int)NativeMethods.HitTest.HTCAPTION, 0);
         }
 
         private void BottomPanel_Paint(object sender, PaintEventArgs e)

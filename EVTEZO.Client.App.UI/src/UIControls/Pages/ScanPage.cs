@@ -70,7 +70,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
             // Each tick adds 10,000,000 ticks, which is one second, so the display assumes
             // ThreadTimer fires once per second. For example, after 75 ticks the label reads
             // 00:01:15.
-            _runningTime += 10000000;
+            _runningTime += TimeSpan.TicksPerSecond;
             SetControlPropertyThreadSafe(lblProgressTime, "Text",
                 TimeSpan.FromTicks(_runningTime).ToString("hh\\:mm\\:ss", CultureInfo.CurrentCulture));
         }
