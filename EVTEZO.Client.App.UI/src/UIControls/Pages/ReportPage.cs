@@ -325,7 +325,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
                     // The grid is given a new binding source, and its filter is set to "" so that
                     // no filter carries over from an earlier report.
                     scanRecordsGrid.DataSource = source;
-                    ((BindingSource) scanRecordsGrid.DataSource).Filter = "";
+                    source.Filter = "";
                 }
             }
         }

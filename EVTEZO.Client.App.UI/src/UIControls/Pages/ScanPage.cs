@@ -416,8 +416,7 @@ namespace EVTEZO.Client.App.UI.UIControls.Pages
         {
             using (var dialog = new FolderDialog())
             {
-                var dr = dialog.ShowDialog(this);
-                if (dr == DialogResult.OK)
+                if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
                     lblCustomScanPath.Text = dialog.SelectedPath;
                     lblCustomScanDesc.Visible = false;
