@@ -405,7 +405,7 @@ namespace EVTEZO.Client.App.UI
             {
                 // The local service must confirm the user before any page is shown. Any failure in
                 // the call is logged and then treated as a failed sign-in.
-                using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/{"AppCommand"}")))
+                using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/AppCommand")))
                 {
                     var proxy = channelFactory.CreateChannel();
                     var result = proxy.Authenticate().GetAwaiter().GetResult();
@@ -668,7 +668,7 @@ namespace EVTEZO.Client.App.UI
                 {
                     try
                     {
-                        using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/{"AppCommand"}")))
+                        using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/AppCommand")))
                         {
                             var proxy = channelFactory.CreateChannel();
                             var result = proxy.Authenticate().GetAwaiter().GetResult();
