@@ -332,7 +332,7 @@ namespace EVTEZO.Client.App.UI
             if (e.Button != MouseButtons.Left) return;
 
             NativeMethods.ReleaseCapture();
-            NativeMethods.SendMessage(Handle, 0xA1, 0x2, 0);
+            NativeMethods.SendMessage(Handle, 0xA1, (int)NativeMethods.HitTest.HTCAPTION, 0);
         }
 
         private void BottomPanel_Paint(object sender, PaintEventArgs e)
@@ -369,8 +369,8 @@ namespace EVTEZO.Client.App.UI
         {
             // Minimizes the first process with the same assembly name that has a main window. That
             // process may be another running instance rather than this one.
-            var curProc = Process.GetProcessesByName(Assembly.GetExecutingAssembly().GetName().Name);
-            foreach (var process in curProc)
+            var processes = Process.GetProcessesByName(Assembly.GetExecutingAssembly().GetName().Name);
+            foreach (var process in processes)
             {
                 if (process.MainWindowHandle == IntPtr.Zero) continue;
 
@@ -405,7 +405,7 @@ namespace EVTEZO.Client.App.UI
             {
                 // The local service must confirm the user before any page is shown. Any failure in
                 // the call is logged and then treated as a failed sign-in.
-                using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/{"AppCommand"}")))
+                using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/AppCommand")))
                 {
                     var proxy = channelFactory.CreateChannel();
                     var result = proxy.Authenticate().GetAwaiter().GetResult();
@@ -668,7 +668,7 @@ namespace EVTEZO.Client.App.UI
                 {
                     try
                     {
-                        using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/{"AppCommand"}")))
+                        using (var channelFactory = new ChannelFactory<IAppServiceHost>(new NetTcpBinding(), new EndpointAddress($"net.tcp://localhost:{_configuration.AppCommandServiceHostPort}/AppCommand")))
                         {
                             var proxy = channelFactory.CreateChannel();
                             var result = proxy.Authenticate().GetAwaiter().GetResult();
