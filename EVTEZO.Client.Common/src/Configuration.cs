@@ -12,7 +12,7 @@ using Microsoft.Win32;
 namespace EVTEZO.Client.Common
 {
 	/// <summary>
-	/// Process-wide settings store. Most values are mirrored in the HKLM key under _baseRegstryPath
+	/// Process-wide settings store. Most values are mirrored in the HKLM key under _baseRegistryPath
 	/// or in the encrypted policy file, and listeners are told of changes through ConfigChanged.
 	/// </summary>
 	internal class Configuration
@@ -21,7 +21,7 @@ namespace EVTEZO.Client.Common
 
 		private static Configuration _instance;
 
-		private readonly string _baseRegstryPath;
+		private readonly string _baseRegistryPath;
 
 		private readonly string _configFilePath;
 
@@ -59,7 +59,7 @@ namespace EVTEZO.Client.Common
 
 		private string _aadClientId;
 
-		private string _aadRecirectUri;
+		private string _aadRedirectUri;
 
 		private ScanSchedule _scanSchedule;
 
@@ -107,7 +107,7 @@ namespace EVTEZO.Client.Common
 				if (!(_agentId == value))
 				{
 					_agentId = value;
-					Registry.LocalMachine.SetValue(_baseRegstryPath, "COMID", value);
+					Registry.LocalMachine.SetValue(_baseRegistryPath, "COMID", value);
 				}
 			}
 		}
@@ -134,7 +134,7 @@ namespace EVTEZO.Client.Common
 			{
 				// Every read goes back to the registry, so a value written by another process is
 				// seen. The cached field only guards the setter's change test.
-				_agentUpdateState = Registry.LocalMachine.GetValue<int>(_baseRegstryPath, "AgentUpdateState", 0);
+				_agentUpdateState = Registry.LocalMachine.GetValue<int>(_baseRegistryPath, "AgentUpdateState", 0);
 				return _agentUpdateState;
 			}
 			set
@@ -142,7 +142,7 @@ namespace EVTEZO.Client.Common
 				if (_agentUpdateState != value)
 				{
 					_agentUpdateState = value;
-					Registry.LocalMachine.SetValue(_baseRegstryPath, "AgentUpdateState", value);
+					Registry.LocalMachine.SetValue(_baseRegistryPath, "AgentUpdateState", value);
 				}
 			}
 		}
@@ -178,7 +178,7 @@ namespace EVTEZO.Client.Common
 				if (!(_serverEndpoint == value))
 				{
 					_serverEndpoint = value;
-					Registry.LocalMachine.SetValue(_baseRegstryPath, "SERVER", value);
+					Registry.LocalMachine.SetValue(_baseRegistryPath, "SERVER", value);
 					ConfigChanged?.Invoke(ChangedProperty.ServerEndpoint);
 				}
 			}
@@ -224,7 +224,7 @@ namespace EVTEZO.Client.Common
 					// are never written back to INITPOLICY.
 					if (value == 0)
 					{
-						Registry.LocalMachine.DeleteValue(_baseRegstryPath, "INITPOLICY");
+						Registry.LocalMachine.DeleteValue(_baseRegistryPath, "INITPOLICY");
 					}
 				}
 			}
@@ -276,7 +276,7 @@ namespace EVTEZO.Client.Common
 				if (!(_lastLogSendDate == value))
 				{
 					_lastLogSendDate = value;
-					Registry.LocalMachine.SetValue(_baseRegstryPath, "LOGDATE", value);
+					Registry.LocalMachine.SetValue(_baseRegistryPath, "LOGDATE", value);
 				}
 			}
 		}
@@ -410,13 +410,13 @@ namespace EVTEZO.Client.Common
 		{
 			get
 			{
-				return _aadRecirectUri;
+				return _aadRedirectUri;
 			}
 			set
 			{
-				if (_aadRecirectUri != value)
+				if (_aadRedirectUri != value)
 				{
-					_aadRecirectUri = value;
+					_aadRedirectUri = value;
 				}
 			}
 		}
@@ -548,7 +548,7 @@ namespace EVTEZO.Client.Common
 
 		private Configuration(string serviceName)
 		{
-			_baseRegstryPath = "SOFTWARE\\Landatix\\EVTEZO";
+			_baseRegistryPath = "SOFTWARE\\Landatix\\EVTEZO";
 			_configFilePath = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Landatix\\EVTEZO\\EVTEZO.Client.Service.dat");
 			_serviceName = serviceName;
 			_serviceMonitorInterval = 1000;
@@ -563,24 +563,24 @@ namespace EVTEZO.Client.Common
 			_policyUpdateInterval = _updateIntervalUnit;
 			_fileUpdateInterval = 60 * _updateIntervalUnit;
 			_reportRetentionPeriod = 7;
-			_agentId = Registry.LocalMachine.GetValue(_baseRegstryPath, "COMID", "");
-			_checkVal = Registry.LocalMachine.GetValue<int>(_baseRegstryPath, "CheckVal", 0);
-			_agentUpdateState = Registry.LocalMachine.GetValue<int>(_baseRegstryPath, "AgentUpdateState", 0);
-			_serverEndpoint = Registry.LocalMachine.GetValue(_baseRegstryPath, "SERVER", "https://server.example/EVTEZO/Policy");
-			_initializePolicy = Registry.LocalMachine.GetValue<int>(_baseRegstryPath, "INITPOLICY", 0);
-			_lastLogSendDate = Registry.LocalMachine.GetValue(_baseRegstryPath, "LOGDATE", "19990101000000");
+			_agentId = Registry.LocalMachine.GetValue(_baseRegistryPath, "COMID", "");
+			_checkVal = Registry.LocalMachine.GetValue<int>(_baseRegistryPath, "CheckVal", 0);
+			_agentUpdateState = Registry.LocalMachine.GetValue<int>(_baseRegistryPath, "AgentUpdateState", 0);
+			_serverEndpoint = Registry.LocalMachine.GetValue(_baseRegistryPath, "SERVER", "https://server.example/EVTEZO/Policy");
+			_initializePolicy = Registry.LocalMachine.GetValue<int>(_baseRegistryPath, "INITPOLICY", 0);
+			_lastLogSendDate = Registry.LocalMachine.GetValue(_baseRegistryPath, "LOGDATE", "19990101000000");
 			// These go through the setters, but no handler can be attached yet, so no notices fire
 			// here.
 			UseApproval = false;
 			UseRightClickMenu = true;
 			UseState = true;
-			UsePTA = Registry.LocalMachine.GetValue(_baseRegstryPath, "USEPTA", 1) == 1;
+			UsePTA = Registry.LocalMachine.GetValue(_baseRegistryPath, "USEPTA", 1) == 1;
 			// Runs before the policy file is read, so the file-load log lines honour the registry
 			// LogLevel.
 			RefreshLogLevel();
 			_aadTenantId = "YOUR_AAD_TENANT_ID";
 			_aadClientId = "YOUR_AAD_CLIENT_ID";
-			_aadRecirectUri = "https://login.microsoftonline.com/common/oauth2/nativeclient";
+			_aadRedirectUri = "https://login.microsoftonline.com/common/oauth2/nativeclient";
 			_scanSchedule = new ScanSchedule();
 			_scanCondition = "protect";
 			_scanExts = new List<string>();
@@ -652,7 +652,7 @@ namespace EVTEZO.Client.Common
 				FileUpdateInterval = _fileUpdateInterval,
 				AadTenantId = _aadTenantId,
 				AadClientId = _aadClientId,
-				AadRedirectUri = _aadRecirectUri,
+				AadRedirectUri = _aadRedirectUri,
 				Schedule = _scanSchedule,
 				ScanCondition = _scanCondition,
 				ScanExts = _scanExts,
@@ -670,12 +670,12 @@ namespace EVTEZO.Client.Common
 
 		public void RefreshCheckVal()
 		{
-			CheckVal = Registry.LocalMachine.GetValue<int>(_baseRegstryPath, "CheckVal", 0);
+			CheckVal = Registry.LocalMachine.GetValue<int>(_baseRegistryPath, "CheckVal", 0);
 		}
 
 		public void RefreshLogLevel()
 		{
-			int value = Registry.LocalMachine.GetValue(_baseRegstryPath, "LogLevel", 2);
+			int value = Registry.LocalMachine.GetValue(_baseRegistryPath, "LogLevel", 2);
 			if (Logger.Instance.Level != value)
 			{
 				Logger.Instance.Level = value;
