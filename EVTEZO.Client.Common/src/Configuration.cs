@@ -675,10 +675,10 @@ namespace EVTEZO.Client.Common
 
 		public void RefreshLogLevel()
 		{
-			int value = Registry.LocalMachine.GetValue(_baseRegistryPath, "LogLevel", 2);
-			if (Logger.Instance.Level != value)
+			int logLevel = Registry.LocalMachine.GetValue(_baseRegistryPath, "LogLevel", 2);
+			if (Logger.Instance.Level != logLevel)
 			{
-				Logger.Instance.Level = value;
+				Logger.Instance.Level = logLevel;
 			}
 		}
 
@@ -694,12 +694,12 @@ namespace EVTEZO.Client.Common
 			{
 				if (serialize)
 				{
-					bool flag = DefaultLabelType != policyInfo.DefaultLabelType;
-					if (!flag && string.Equals(DefaultLabelType, "CUSTOM", StringComparison.InvariantCultureIgnoreCase) && DefaultLabelId != policyInfo.DefaultLabelId)
+					bool labelChanged = DefaultLabelType != policyInfo.DefaultLabelType;
+					if (!labelChanged && string.Equals(DefaultLabelType, "CUSTOM", StringComparison.InvariantCultureIgnoreCase) && DefaultLabelId != policyInfo.DefaultLabelId)
 					{
-						flag = true;
+						labelChanged = true;
 					}
-					if (flag)
+					if (labelChanged)
 					{
 						ConfigChanged?.Invoke(ChangedProperty.ResetJournalState);
 					}

@@ -43,25 +43,25 @@ namespace EVTEZO.Client.Common
 			// NLog layouts take forward slashes, so backslashes are swapped.
 			_configuration.Variables["basedir"] = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Landatix\\EVTEZO").Replace("\\", "/");
 			var layout = (SimpleLayout) "${var:basedir}/logs/${processname}_${shortdate}.log";
-			FileTarget value = new FileTarget(name);
-			value.FileName = layout;
-			TargetWithLayout targetWithLayout = value;
+			FileTarget fileTarget = new FileTarget(name);
+			fileTarget.FileName = layout;
+			TargetWithLayout targetWithLayout = fileTarget;
 			targetWithLayout.Layout = (SimpleLayout)"${time} | ${processid} | ${uppercase:${level}} | ${when:when='${message}' == '':inner=${callsite}\\:${callsite-linenumber}:else=${message}}";
-			value.MaxArchiveDays = 7;
-			value.Encoding = Encoding.UTF8;
-			value.KeepFileOpen = false;
-			_fileTarget = value;
+			fileTarget.MaxArchiveDays = 7;
+			fileTarget.Encoding = Encoding.UTF8;
+			fileTarget.KeepFileOpen = false;
+			_fileTarget = fileTarget;
 			// NLog passes Trace to Fatal, so filtering by Level happens in the methods below.
 			_configuration.AddRule(LogLevel.Trace, LogLevel.Fatal, _fileTarget, "*");
 			// The console target exists only for interactive sessions, not when running as a
 			// service.
 			if (Environment.UserInteractive)
 			{
-				ConsoleTarget value2 = new ConsoleTarget("console");
-				TargetWithLayout targetWithLayout2 = value2;
+				ConsoleTarget consoleTarget = new ConsoleTarget("console");
+				TargetWithLayout targetWithLayout2 = consoleTarget;
 				targetWithLayout2.Layout = (SimpleLayout)"${time} | ${processid} | ${uppercase:${level}} | ${when:when='${message}' == '':inner=${callsite}\\:${callsite-linenumber}:else=${message}}";
-				value2.Encoding = Encoding.UTF8;
-				_consoleTarget = value2;
+				consoleTarget.Encoding = Encoding.UTF8;
+				_consoleTarget = consoleTarget;
 				_configuration.AddRule(LogLevel.Trace, LogLevel.Fatal, _consoleTarget, "*");
 			}
 			LogManager.Configuration = _configuration;

@@ -42,11 +42,11 @@ namespace EVTEZO.Client.Common.Encryptor
 		public string Decrypt(string value)
 		{
 			string result = "";
-			byte[] array = Convert.FromBase64String(value);
+			byte[] cipherBytes = Convert.FromBase64String(value);
 			using (ICryptoTransform cryptoTransform = _rijAlg.CreateDecryptor())
 			{
-				byte[] array2 = cryptoTransform.TransformFinalBlock(array, 0, array.Length);
-				result = System.Text.Encoding.Default.GetString(array2);
+				byte[] plainBytes = cryptoTransform.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length);
+				result = System.Text.Encoding.Default.GetString(plainBytes);
 				result = result.Substring(4, result.Length - 8);
 			}
 			return result;
@@ -54,13 +54,13 @@ namespace EVTEZO.Client.Common.Encryptor
 
 		public byte[] Encrypt(byte[] value)
 		{
-			byte[] array = new byte[value.Length + 8];
-			Buffer.BlockCopy(System.Text.Encoding.Default.GetBytes(GenerateSalt(4)), 0, array, 0, 4);
-			Buffer.BlockCopy(value, 0, array, 4, value.Length);
-			Buffer.BlockCopy(System.Text.Encoding.Default.GetBytes(GenerateSalt(4)), 0, array, value.Length + 4, 4);
+			byte[] salted = new byte[value.Length + 8];
+			Buffer.BlockCopy(System.Text.Encoding.Default.GetBytes(GenerateSalt(4)), 0, salted, 0, 4);
+			Buffer.BlockCopy(value, 0, salted, 4, value.Length);
+			Buffer.BlockCopy(System.Text.Encoding.Default.GetBytes(GenerateSalt(4)), 0, salted, value.Length + 4, 4);
 			using (ICryptoTransform cryptoTransform = _rijAlg.CreateEncryptor())
 			{
-				return cryptoTransform.TransformFinalBlock(array, 0, array.Length);
+				return cryptoTransform.TransformFinalBlock(salted, 0, salted.Length);
 			}
 		}
 
@@ -68,10 +68,10 @@ namespace EVTEZO.Client.Common.Encryptor
 		{
 			using (ICryptoTransform cryptoTransform = _rijAlg.CreateDecryptor())
 			{
-				byte[] array = cryptoTransform.TransformFinalBlock(value, 0, value.Length);
-				byte[] array2 = new byte[array.Length - 8];
-				Buffer.BlockCopy(array, 4, array2, 0, array2.Length);
-				return array2;
+				byte[] salted = cryptoTransform.TransformFinalBlock(value, 0, value.Length);
+				byte[] plain = new byte[salted.Length - 8];
+				Buffer.BlockCopy(salted, 4, plain, 0, plain.Length);
+				return plain;
 			}
 		}
 
@@ -105,31 +105,31 @@ namespace EVTEZO.Client.Common.Encryptor
 
 		private static string GenerateSalt(int numberOfCharacters)
 		{
-			string text = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
-			int length = text.Length;
+			string characters = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
+			int length = characters.Length;
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 			for (int i = 0; i < numberOfCharacters; i++)
 			{
-				stringBuilder.Append(text.Substring(NextRandom(length), 1));
+				stringBuilder.Append(characters.Substring(NextRandom(length), 1));
 			}
 			return stringBuilder.ToString();
 		}
 
 		public void GenerateKey()
 		{
-			string[] array = new string[4]
+			string[] characterSets = new string[4]
 			{
 				"abcdefghijklmnopqrstuvwxyz",
 				"ABCDEFGHIJKLMNOPQRSTUVWXYZ",
 				"0123456789",
 				"!@#$%^&*()_+-=[]{}|,./<>?"
 			};
-			int num = 32;
+			int keyLength = 32;
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < keyLength; i++)
 			{
-				int num2 = NextRandom(array.Length);
-				stringBuilder.Append(array[num2][NextRandom(array[num2].Length)]);
+				int setIndex = NextRandom(characterSets.Length);
+				stringBuilder.Append(characterSets[setIndex][NextRandom(characterSets[setIndex].Length)]);
 			}
 			Console.WriteLine(stringBuilder.ToString());
 		}
