@@ -45,8 +45,7 @@ namespace EVTEZO.Client.Common
 			var layout = (SimpleLayout) "${var:basedir}/logs/${processname}_${shortdate}.log";
 			FileTarget fileTarget = new FileTarget(name);
 			fileTarget.FileName = layout;
-			TargetWithLayout targetWithLayout = fileTarget;
-			targetWithLayout.Layout = (SimpleLayout)"${time} | ${processid} | ${uppercase:${level}} | ${when:when='${message}' == '':inner=${callsite}\\:${callsite-linenumber}:else=${message}}";
+			fileTarget.Layout = (SimpleLayout)"${time} | ${processid} | ${uppercase:${level}} | ${when:when='${message}' == '':inner=${callsite}\\:${callsite-linenumber}:else=${message}}";
 			fileTarget.MaxArchiveDays = 7;
 			fileTarget.Encoding = Encoding.UTF8;
 			fileTarget.KeepFileOpen = false;
@@ -58,8 +57,7 @@ namespace EVTEZO.Client.Common
 			if (Environment.UserInteractive)
 			{
 				ConsoleTarget consoleTarget = new ConsoleTarget("console");
-				TargetWithLayout targetWithLayout2 = consoleTarget;
-				targetWithLayout2.Layout = (SimpleLayout)"${time} | ${processid} | ${uppercase:${level}} | ${when:when='${message}' == '':inner=${callsite}\\:${callsite-linenumber}:else=${message}}";
+				consoleTarget.Layout = (SimpleLayout)"${time} | ${processid} | ${uppercase:${level}} | ${when:when='${message}' == '':inner=${callsite}\\:${callsite-linenumber}:else=${message}}";
 				consoleTarget.Encoding = Encoding.UTF8;
 				_consoleTarget = consoleTarget;
 				_configuration.AddRule(LogLevel.Trace, LogLevel.Fatal, _consoleTarget, "*");
@@ -146,7 +144,7 @@ namespace EVTEZO.Client.Common
 		public void DisableConsoleTarget()
 		{
 			// Only the console target's rule is removed; the live loggers are then told of it.
-			if (_configuration.AllTargets.Any((NLog.Targets.Target x) => x.Name.Equals("console")))
+			if (_configuration.AllTargets.Any(x => x.Name.Equals("console")))
 			{
 				_configuration.RemoveTarget("console");
 				LogManager.ReconfigExistingLoggers();
