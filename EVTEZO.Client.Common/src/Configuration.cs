@@ -104,7 +104,7 @@ namespace EVTEZO.Client.Common
 			}
 			set
 			{
-				if (!(_agentId == value))
+				if (_agentId != value)
 				{
 					_agentId = value;
 					Registry.LocalMachine.SetValue(_baseRegistryPath, "COMID", value);
@@ -175,7 +175,7 @@ namespace EVTEZO.Client.Common
 			}
 			set
 			{
-				if (!(_serverEndpoint == value))
+				if (_serverEndpoint != value)
 				{
 					_serverEndpoint = value;
 					Registry.LocalMachine.SetValue(_baseRegistryPath, "SERVER", value);
@@ -273,7 +273,7 @@ namespace EVTEZO.Client.Common
 			}
 			set
 			{
-				if (!(_lastLogSendDate == value))
+				if (_lastLogSendDate != value)
 				{
 					_lastLogSendDate = value;
 					Registry.LocalMachine.SetValue(_baseRegistryPath, "LOGDATE", value);
