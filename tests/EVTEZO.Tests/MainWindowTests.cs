@@ -73,7 +73,7 @@ namespace EVTEZO.Tests
             }
         }
 
-        // A report as the service writes it: named by its scan time, its JSON by 003's Serialize.
+        // A report as the service writes it: named by its scan time, its JSON by Common.Interface's Serialize.
         private static void WriteReport(string name, string scanType, params ScanResultRecord[] records)
         {
             Directory.CreateDirectory(ReportsPath);

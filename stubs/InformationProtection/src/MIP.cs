@@ -1,7 +1,7 @@
 // Stand-in for the Microsoft information-protection SDK's managed assembly
 // (Microsoft.InformationProtection.dll from the NuGet package Microsoft.InformationProtection.File),
 // which NuGet does not serve here. It holds only the types and members the scanner
-// (007 src/MSIP) calls, and works on its own plain format, with no network and no cloud service:
+// (the service library's MSIP) calls, and works on its own plain format, with no network and no cloud service:
 // an engine's sensitivity labels come from mip_labels.txt beside this assembly, a file handler
 // starts with no label, holds the label SetLabel gives it, and commits the file's own bytes
 // unchanged (no label is written into the file and nothing is encrypted).
